@@ -1,0 +1,37 @@
+using UnityEngine;
+using Alrenix.Framework.Utility;
+using Alrenix.Framework.Events;
+
+namespace Alrenix.Framework
+{
+    public class AudioStatEventTrigger : MonoBehaviour
+    {
+        public string statEventName = "UpdateCurrency";
+        public string positiveSound = "CurrencyReward", negativeSound = "CurrencyRemove";
+
+
+        // Use this for initialization
+        void Start()
+        {
+            SingletonClass<GameEventManager>.Instance.Subscribe(statEventName, StatEventEndpoint);
+        }
+
+        void StatEventEndpoint(object sender, GameEventArgs args)
+        {
+            // The first event argument must be a boxed int, or the cast throws. Zero falls into
+            // the negative branch. An empty sound name skips its branch.
+            if ((int)args.GetArg(0) > 0)
+            {
+                if (positiveSound.Length > 0)
+                {
+                }
+            }
+            else
+            {
+                if (negativeSound.Length > 0)
+                {
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Alrenix.StackJump.Level{
+    /// <summary>
+    /// Fills a container with random stacks, one for each level.
+    /// </summary>
+    public class LevelController : MonoBehaviour
+    {
+        public static LevelController instance;
+
+        public List<GameObject> stacks;
+        public Transform container;
+
+        private float currentY;
+		// Use this for initialization
+
+
+
+		void Awake () {
+            instance = this;
+        }
+
+        public void StartRun(int level){
+            for (int i = 0; i < level; i++)
+			{
+				generatePlatform();
+			}
+        }
+
+        
+        public void clean(){
+            for(int i = 0; i < container.childCount; i++){
+                Destroy(container.GetChild(i).gameObject);
+            }
+        }
+
+        void generatePlatform(){
+            int index= Random.Range( 0, stacks.Count);
+            GameObject toAdd = Instantiate(stacks[index], container);
+            // currentY is never changed, so every stack is placed at the same height.
+            toAdd.transform.position = new Vector3(0,currentY,0);
+            Platform platformScript = toAdd.AddComponent<Platform>();
+        }
+	
+    }
+    
+}
