@@ -50,7 +50,7 @@ namespace Alrenix.StackJump.Themes
                 {
                     UnlockData[ThemeBuilder.instance.themes[i].ID].CharacterUnlocked = true;
                 }
-                else if (SaveManager.Load<bool>("CharacterUnlocked" + i))
+                else if (SaveManager.Load<bool>("ThemeUnlocked" + ThemeBuilder.instance.themes[i].ID))
                 {
                     UnlockData[ThemeBuilder.instance.themes[i].ID].CharacterUnlocked = true;
                 }

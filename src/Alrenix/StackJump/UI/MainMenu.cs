@@ -165,7 +165,7 @@ namespace Alrenix.StackJump.UI {
 				if (CharacterSelect.instance)
 					CharacterSelect.instance.RefreshCharacter();
 			}
-			Utility.Singleton<CharacterManager>.Instance.UnlockCharactersBasedOnUnlockRequirements();
+			Framework.Utility.Singleton<CharacterManager>.Instance.UnlockCharactersBasedOnUnlockRequirements();
 			if (CharacterUnlockPopup.instance) {
 				// The first open discards queued unlock prompts. Later opens show at most one per
 				// open, using the theme popup when the character also unlocked a theme.
@@ -174,7 +174,7 @@ namespace Alrenix.StackJump.UI {
 				} else {
 					CharacterItem character = CharacterUnlockPopup.instance.GetNextUnlockedPrompt();
 					if (character != null) {
-						bool wasUnlocked = Utility.Singleton<Themes.ThemeManager>.Instance.UnlockThemeFromCharacter(character);
+						bool wasUnlocked = Framework.Utility.Singleton<Themes.ThemeManager>.Instance.UnlockThemeFromCharacter(character);
 						if (!wasUnlocked)
 							CharacterUnlockPopup.instance.OpenPrompt(character);
 						else {

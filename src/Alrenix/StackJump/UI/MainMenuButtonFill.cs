@@ -30,11 +30,11 @@ namespace Alrenix.StackJump.UI
             switch (fillType)
             {
                 case FillType.Characters:
-                    CharacterSettings cs = Utility.Singleton<CharacterManager>.Instance.CharacterSettings;
+                    CharacterSettings cs = Framework.Utility.Singleton<CharacterManager>.Instance.CharacterSettings;
                     int count = 0;
                     for (int i = 0; i < cs.Characters.Count; i++)
                     {
-                        if (Utility.Singleton<CharacterManager>.Instance.UnlockData[cs.Characters[i].ID].CharacterUnlocked)
+                        if (Framework.Utility.Singleton<CharacterManager>.Instance.UnlockData[cs.Characters[i].ID].CharacterUnlocked)
                             count++;
                     }
                     // For example, 3 of 12 characters unlocked gives a fill of 0.25. FillType.NULL

@@ -1,0 +1,352 @@
+using System.Collections.Generic;
+using Alrenix.Framework;
+using Alrenix.Framework.Inventory.Currency;
+using Alrenix.Framework.Inventory.Price;
+using Alrenix.Framework.Stats;
+using Alrenix.Module.Character;
+using Alrenix.StackJump.FX;
+using Alrenix.StackJump.Gameplay;
+using Alrenix.StackJump.Level;
+using Alrenix.StackJump.Themes;
+using Alrenix.StackJump.UI;
+using DG.Tweening;
+using DG.Tweening.Core;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+	/// <summary>
+	/// The one scene, built in code as Unity would load it: every object is made inactive, its
+	/// fields are set, and then the roots are switched on in order, so Awake and OnEnable see a
+	/// finished scene. Prefabs are inactive templates; assets are plain ScriptableObjects with a
+	/// blank placeholder wherever the game shows art.
+	/// </summary>
+	public partial class Scene
+	{
+		readonly List<GameObject> roots = new List<GameObject>();
+
+		public GameObject Camera, Systems, Canvas;
+		public Theme[] Themes;
+		public CharacterSettings Characters;
+
+		public void Build()
+		{
+			// Roots wake and start in this order: the menus pick the character before the theme
+			// builder places it, and the camera starts last, behind the player.
+			BuildAssets();
+			BuildSystems();
+			BuildMenus();
+			BuildWorld();
+			foreach (GameObject root in roots)
+				root.SetActive(true);
+		}
+
+		GameObject Root(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			roots.Add(go);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		static GameObject Prefab(string name)
+		{
+			GameObject go = new GameObject(name);
+			Engine.MarkPrefab(go);
+			return go;
+		}
+
+		static Text Label(GameObject parent, string name, string text = "")
+		{
+			Text label = Child(parent, name).AddComponent<Text>();
+			label.text = text;
+			return label;
+		}
+
+		static Button ButtonTo(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+		{
+			Button button = Child(parent, name).AddComponent<Button>();
+			button.gameObject.AddComponent<Image>();
+			if (onClick != null)
+				button.onClick.AddListener(onClick);
+			return button;
+		}
+
+		static DOTweenAnimation Tween(GameObject go, string id, DOTweenAnimationType type, Vector3 end, float duration, bool autoPlay = false)
+		{
+			DOTweenAnimation tween = go.AddComponent<DOTweenAnimation>();
+			tween.id = id;
+			tween.animationType = type;
+			tween.endValueV3 = end;
+			tween.duration = duration;
+			tween.autoPlay = autoPlay;
+			tween.easeType = Ease.Linear;
+			return tween;
+		}
+
+		static AnimationCurve Linear()
+		{
+			return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+		}
+
+		static Color Rgb(float r, float g, float b)
+		{
+			return new Color(r, g, b, 1);
+		}
+
+		/// <summary>
+		/// Blocks, coin, effects and player models: each an inactive template.
+		/// </summary>
+		GameObject Block(string name, Material material)
+		{
+			GameObject block = Prefab(name);
+			block.transform.localScale = new Vector3(3, 1, 3);
+			block.AddComponent<MeshRenderer>().material = material;
+			block.AddComponent<BoxCollider>().size = Vector3.one;
+			block.AddComponent<Platform>();
+			return block;
+		}
+
+		GameObject PlayerModel(string name, GameObject perfectEffect, GameObject bonusText)
+		{
+			GameObject model = Prefab(name);
+			model.AddComponent<Rigidbody>();
+			model.AddComponent<BoxCollider>().size = Vector3.one;
+			model.AddComponent<Animator>();
+			Player player = model.AddComponent<Player>();
+			player.eyes = new GameObject[] { Child(model, "Eye") };
+			player.eyeAnimationCurve = Linear();
+			player.jumpAnimationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+			player.PerfectJumpSequences = new List<Player.PerfectJumpSequence> {
+				new Player.PerfectJumpSequence { JumpCount = 0, Score = 1, newAnimation = perfectEffect },
+				new Player.PerfectJumpSequence { JumpCount = 3, Score = 2, newAnimation = perfectEffect },
+				new Player.PerfectJumpSequence { JumpCount = 6, Score = 3, newAnimation = perfectEffect },
+			};
+			player.PerfectJumpBonusText = bonusText;
+			player.FeverModeEffect = Prefab("FeverModeEffect");
+			return model;
+		}
+
+		void BuildAssets()
+		{
+			GameObject perfectEffect = Prefab("PerfectJumpEffect");
+			ParticleSystem[] sparks = new ParticleSystem[3];
+			for (int i = 0; i < sparks.Length; i++)
+				sparks[i] = Child(perfectEffect, "Sparks" + i).AddComponent<ParticleSystem>();
+			perfectEffect.AddComponent<PerfectJumpParticles>().particles = sparks;
+			GameObject bonusText = Prefab("PerfectJumpBonusText");
+			bonusText.AddComponent<TextMesh>();
+
+			string[] themeNames = { "Day", "Night", "Desert", "Ice" };
+			Themes = new Theme[themeNames.Length];
+			for (int i = 0; i < Themes.Length; i++)
+			{
+				Theme theme = ScriptableObject.CreateInstance<Theme>();
+				theme.name = themeNames[i];
+				theme.ID = i;
+				theme.preview = Placeholder();
+				theme.platformMaterial = new Material((Shader)null);
+				theme.skybox = new Material((Shader)null);
+				theme.stackObjects = new GameObject[] { Block(themeNames[i] + "Block", theme.platformMaterial) };
+				theme.leftStackObjects = new GameObject[0];
+				theme.rightStackObjects = new GameObject[0];
+				theme.environmentObjects = new GameObject[] { Prefab(themeNames[i] + "Scenery") };
+				theme.cameraObjects = new GameObject[0];
+				theme.Color1 = Rgb(0.2f * i, 0.5f, 0.9f);
+				theme.Color2 = Rgb(0.9f, 0.2f * i, 0.5f);
+				theme.Color3 = Rgb(0.5f, 0.9f, 0.2f * i);
+				theme.fogColor = Color.grey;
+				theme.PlatformColor1 = Color.white;
+				theme.PlatformColor2 = Color.grey;
+				theme.scoreCounterColor = Rgb(1, 1, 0.25f * i);
+				theme.scoreCounterShadowColor = Color.black;
+				theme.levelCompleteColor = Rgb(0.2f, 0.8f, 0.3f);
+				theme.levelIncompleteColor = Rgb(0.9f, 0.2f, 0.2f);
+				Themes[i] = theme;
+			}
+
+			Characters = ScriptableObject.CreateInstance<CharacterSettings>();
+			Characters.name = "CharacterSettings";
+			Characters.Characters = new List<CharacterItem>();
+			string[] characterNames = { "Cube", "Ball", "Cat", "Robot", "Ghost", "Star" };
+			for (int i = 0; i < characterNames.Length; i++)
+			{
+				CharacterItem character = ScriptableObject.CreateInstance<CharacterItem>();
+				character.name = characterNames[i];
+				character.ID = i;
+				character.Name = characterNames[i];
+				character.CategoryInt = i % Themes.Length;
+				character.Model = PlayerModel(characterNames[i] + "Model", perfectEffect, bonusText);
+				character.DescriptionTermData = characterNames[i] + " description";
+				character.PreviewImage = Placeholder();
+				character.PreviewLockedImage = Placeholder();
+				character.CharacterSettings = Characters;
+				Characters.Characters.Add(character);
+			}
+			// The last character is unlocked by reaching a score instead of being bought.
+			CharacterItem star = Characters.Characters[characterNames.Length - 1];
+			star.UnlockRequirement = true;
+			star.Statistic = "TopScore";
+			star.Value = 25;
+			Characters.DefaultCharacters = new CharacterItem[] { Characters.Characters[0] };
+			Characters.DefaultPreviewImage = Placeholder();
+			Characters.HiddenCharacterPreview = Placeholder();
+			Characters.Categories = new CharacterSettings.CharacterCategory[] {
+				new CharacterSettings.CharacterCategory { Name = "Characters", Characters = Characters.Characters, IncludeInUnlockingMachine = true, CategoryTermName = "Characters" }
+			};
+			Characters.PriceItem = ScriptableObject.CreateInstance<PriceItem>();
+			Characters.PriceItem.name = "CharacterPrice";
+			Characters.PriceItem.prices = new List<PriceItem.NamedPrice> {
+				new PriceItem.NamedPrice { name = "StartPrice", price = 100 },
+				new PriceItem.NamedPrice { name = "IncreasePrice", price = 50 },
+				new PriceItem.NamedPrice { name = "MaxPrice", price = 200 },
+			};
+		}
+
+		static Sprite Placeholder()
+		{
+			return new Sprite();
+		}
+
+		/// <summary>
+		/// Camera with its follow script and tweens, the ground, the tower's container and the
+		/// theme builder.
+		/// </summary>
+		void BuildWorld()
+		{
+			GameObject environment = Root("Environment");
+			environment.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+			environment.transform.position = new Vector3(0, -0.5f, 0);
+
+			GameObject tower = Root("Tower");
+			GameObject scenery = Root("Scenery");
+
+			GameObject hud = Root("HUD");
+			Text score = Label(hud, "ScoreCounter", "0");
+			score.gameObject.AddComponent<Shadow>();
+			score.gameObject.AddComponent<Outline>();
+			Text indicator = Label(hud, "ScoreIndicator");
+			indicator.gameObject.AddComponent<Shadow>();
+			indicator.gameObject.AddComponent<Outline>();
+
+			ChunksManager chunks = tower.AddComponent<ChunksManager>();
+			chunks.chunksContainer = tower.transform;
+			chunks.scoreCounter = score;
+			chunks.timescaleIncrease = 0.01f;
+			chunks.platformStartDistance = 8;
+			chunks.lowSpeed = 6;
+			chunks.highSpeed = 8;
+			chunks.lowInterval = 1.2f;
+			chunks.highInterval = 1.6f;
+			chunks.lowClusterSize = 2;
+			chunks.highClusterSize = 3;
+			chunks.blockFlashCurve = Linear();
+
+			ThemeBuilder builder = scenery.AddComponent<ThemeBuilder>();
+			builder.themes = Themes;
+			builder.scoreCounter = score;
+			builder.scoreIndicator = indicator;
+			builder.scoreImages = new SpriteRenderer[0];
+			builder.scoreImagesShadow = new SpriteRenderer[0];
+			builder.scoreParticles = new ParticleSystem[0];
+			builder.uiColor = new Graphic[0];
+			builder.environmentContainer = scenery.transform;
+
+			Camera = Root("Main Camera");
+			Camera.transform.position = new Vector3(0, 6, -12.8f);
+			Camera.AddComponent<Camera>();
+			CameraFollow follow = Camera.AddComponent<CameraFollow>();
+			follow.cameraMoveUpCurve = Linear();
+			follow.cameraMoveUpTime = 0.3f;
+			follow.finalMoveOutCurve = Linear();
+			follow.finalMoveOutTime = 1f;
+			follow.rotationDamping = 5;
+			Tween(Camera, "toMainMenu", DOTweenAnimationType.Move, new Vector3(0, 6, -12.8f), 0.5f);
+			Tween(Camera, "toGameplay", DOTweenAnimationType.Move, new Vector3(0, 4, -12.8f), 0.5f);
+			Tween(Camera, "toCharacterSelect", DOTweenAnimationType.Move, new Vector3(0, 3, -8f), 0.5f);
+
+			builder.mainCamera = Camera.GetComponent<Camera>();
+		}
+
+		/// <summary>
+		/// The managers: game, themes, characters, stats and currency, leveling, audio and ads.
+		/// </summary>
+		void BuildSystems()
+		{
+			Systems = Root("Systems");
+			GameManager game = Systems.AddComponent<GameManager>();
+			game.enableThemeSelection = true;
+			game.challengesEnabled = true;
+			game.enableFeverMode = true;
+			GameObject coin = Prefab("Coin");
+			coin.AddComponent<BoxCollider>().isTrigger = true;
+			coin.AddComponent<CurrencyObject>();
+			game.currencyObject = coin;
+			game.currencyVerticalOffset = 1;
+			game.currencyRangeMin = 3;
+			game.currencyRangeMax = 4;
+
+			ThemeManager themes = Systems.AddComponent<ThemeManager>();
+			themes.DefaultThemes = new Theme[] { Themes[0] };
+			Systems.AddComponent<CharacterManager>().CharacterSettings = Characters;
+			Systems.AddComponent<StatManager>();
+			Systems.AddComponent<CurrencyManager>();
+			LevelingManager leveling = Systems.AddComponent<LevelingManager>();
+			leveling.panel = Child(Systems, "LevelingPanel");
+			leveling.progressBar = Child(leveling.panel, "LevelProgress").AddComponent<Image>();
+			leveling.levelText = Label(leveling.panel, "LevelNumber");
+			Systems.AddComponent<AlrenixAnimationHandler>();
+			Systems.AddComponent<AudioController>();
+			Systems.AddComponent<AdsManagerInfo>();
+		}
+
+		/// <summary>
+		/// The main menu, the currency bar and the character menus.
+		/// </summary>
+		void BuildMenus()
+		{
+			Canvas = Root("Canvas");
+			BuildCharacterMenus();
+
+			GameObject menu = Child(Canvas, "MainMenu");
+			MainMenu main = menu.AddComponent<MainMenu>();
+			main.canvasGroup = menu.AddComponent<CanvasGroup>();
+			main.HighScore = Label(menu, "HighScore");
+			main.LastScore = Label(menu, "LastScore");
+			main.audioToggle = Child(menu, "AudioToggle").AddComponent<Toggle>();
+			main.enableOnClose = new GameObject[0];
+			main.disableFirstTime = new GameObject[0];
+			main.openMainMenuAnimations = new DOTweenAnimation[0];
+			Tween(Child(menu, "Title"), "", DOTweenAnimationType.Move, new Vector3(0, 100, 0), 0.3f, true);
+			ButtonTo(menu, "CharactersButton", main.OpenCharacterMenu);
+
+			GameObject currency = Child(Canvas, "CurrencyPanel");
+			CurrencyPanel panel = currency.AddComponent<CurrencyPanel>();
+			Tween(currency, "", DOTweenAnimationType.Move, new Vector3(0, -50, 0), 0.3f);
+			GameObject bar = Child(currency, "CurrencyBar");
+			Text counterText = Label(bar, "CurrencyCounter", "0");
+			CurrencyCounter counter = counterText.gameObject.AddComponent<CurrencyCounter>();
+			counter.Animation = counterText.gameObject.AddComponent<AlrenixAnimator>();
+			counter.Animation.animationWrapper = new AlrenixAnimationWrapper {
+				objectToLerp = counterText.gameObject, animationType = AnimationType.Scale, curve = Linear(),
+				duration = 0.2f, startScale = Vector3.one * 1.2f, endScale = Vector3.one
+			};
+
+			GameObject perfect = Child(Canvas, "PerfectJumpCounter");
+			PerfectJumpCounterUI perfectUi = perfect.AddComponent<PerfectJumpCounterUI>();
+			perfectUi.content = Child(perfect, "Content").transform;
+			perfectUi.text = Label(perfectUi.content.gameObject, "PerfectJumpCount");
+			perfectUi.anim = Tween(perfectUi.content.gameObject, "", DOTweenAnimationType.Scale, Vector3.one, 0.2f);
+			perfectUi.moveAnim = Tween(perfect, "", DOTweenAnimationType.Move, new Vector3(0, 20, 0), 0.2f);
+
+		}
+	}
+}

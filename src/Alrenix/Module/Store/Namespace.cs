@@ -1,0 +1,2 @@
+// Namespace only: src imports it and uses none of its types.
+namespace Alrenix.Module.Store { }

@@ -1,0 +1,6 @@
+// Stand-in for the ArabicSupport library: src only imports the namespace.
+namespace ArabicSupport {
+	internal static class NamespacePlaceholder
+	{
+	}
+}

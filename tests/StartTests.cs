@@ -1,0 +1,33 @@
+using Alrenix.StackJump.Gameplay;
+using Alrenix.StackJump.Themes;
+using Alrenix.StackJump.UI;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void StartShowsSavedScoresWithTheSavedCharacterAndItsTheme()
+		{
+			string data = Play.NewDataDir();
+			Engine.Reset(data, 1);
+			PlayerPrefs.SetInt("PPHighScore", 42);
+			PlayerPrefs.SetInt("PPScore", 7);
+
+			Host host = Play.Start(data);
+			string shown = Play.Run(host, "wait 1", "show");
+
+			Assert.True(MainMenu.instance.isOpen);
+			Assert.Contains("HighScore: 42", shown);
+			Assert.Contains("LastScore: 7", shown);
+			Assert.NotNull(Player.Instance);
+			Assert.Equal("CubeModel(Clone)", Player.Instance.gameObject.name);
+			Theme theme = ThemeBuilder.instance.getActiveTheme();
+			Assert.Equal(0, theme.ID);
+			Assert.Equal(theme.scoreCounterColor, ThemeBuilder.instance.scoreCounter.color);
+		}
+	}
+}
