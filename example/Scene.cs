@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Alrenix.Framework;
 using Alrenix.Framework.Inventory.Currency;
 using Alrenix.Framework.Inventory.Price;
 using Alrenix.Framework.Stats;
 using Alrenix.Module.Character;
+using Alrenix.Module.Revive;
 using Alrenix.StackJump.FX;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Level;
@@ -27,6 +29,7 @@ namespace Example
 		readonly List<GameObject> roots = new List<GameObject>();
 
 		public GameObject Camera, Systems, Canvas;
+		public MainMenu MainMenu;
 		public Theme[] Themes;
 		public CharacterSettings Characters;
 
@@ -37,10 +40,22 @@ namespace Example
 			BuildAssets();
 			BuildSystems();
 			BuildMenus();
+			BuildLevels();
+			BuildUnlocks();
+			BuildChallenges();
+			BuildOptions();
+			BuildFramework();
 			BuildWorld();
 			foreach (GameObject root in roots)
 				root.SetActive(true);
 		}
+
+		// Each area of the game adds its objects in a file of its own.
+		partial void BuildLevels();
+		partial void BuildUnlocks();
+		partial void BuildChallenges();
+		partial void BuildOptions();
+		partial void BuildFramework();
 
 		GameObject Root(string name)
 		{
@@ -108,9 +123,12 @@ namespace Example
 		GameObject Block(string name, Material material)
 		{
 			GameObject block = Prefab(name);
-			block.transform.localScale = new Vector3(3, 1, 3);
 			block.AddComponent<MeshRenderer>().material = material;
-			block.AddComponent<BoxCollider>().size = Vector3.one;
+			// The pivot is on the tower's axis at the block's foot; the block reaches out 8.7 units
+			// along local z to where the player stands.
+			BoxCollider box = block.AddComponent<BoxCollider>();
+			box.size = new Vector3(3, 1, 3);
+			box.center = new Vector3(0, 0.5f, 8.7f);
 			block.AddComponent<Platform>();
 			return block;
 		}
@@ -119,7 +137,8 @@ namespace Example
 		{
 			GameObject model = Prefab(name);
 			model.AddComponent<Rigidbody>();
-			model.AddComponent<BoxCollider>().size = Vector3.one;
+			// The pivot is at the feet.
+			model.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
 			model.AddComponent<Animator>();
 			Player player = model.AddComponent<Player>();
 			player.eyes = new GameObject[] { Child(model, "Eye") };
@@ -196,12 +215,18 @@ namespace Example
 			star.UnlockRequirement = true;
 			star.Statistic = "TopScore";
 			star.Value = 25;
+			star.DescriptionTermData = "Score 25 in one run";
 			Characters.DefaultCharacters = new CharacterItem[] { Characters.Characters[0] };
 			Characters.DefaultPreviewImage = Placeholder();
 			Characters.HiddenCharacterPreview = Placeholder();
-			Characters.Categories = new CharacterSettings.CharacterCategory[] {
-				new CharacterSettings.CharacterCategory { Name = "Characters", Characters = Characters.Characters, IncludeInUnlockingMachine = true, CategoryTermName = "Characters" }
-			};
+			// One category per theme: a character's category is also the ID of its theme.
+			Characters.Categories = new CharacterSettings.CharacterCategory[Themes.Length];
+			for (int i = 0; i < Themes.Length; i++)
+			{
+				Characters.Categories[i] = new CharacterSettings.CharacterCategory {
+					Name = themeNames[i], Characters = Characters.Characters.FindAll(c => c.CategoryInt == i), IncludeInUnlockingMachine = true, CategoryTermName = themeNames[i]
+				};
+			}
 			Characters.PriceItem = ScriptableObject.CreateInstance<PriceItem>();
 			Characters.PriceItem.name = "CharacterPrice";
 			Characters.PriceItem.prices = new List<PriceItem.NamedPrice> {
@@ -223,8 +248,9 @@ namespace Example
 		void BuildWorld()
 		{
 			GameObject environment = Root("Environment");
-			environment.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
-			environment.transform.position = new Vector3(0, -0.5f, 0);
+			// The ground's top is a hair above the player's feet, so standing on it is a contact.
+			environment.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+			environment.transform.position = new Vector3(0, -0.45f, 0);
 
 			GameObject tower = Root("Tower");
 			GameObject scenery = Root("Scenery");
@@ -242,8 +268,8 @@ namespace Example
 			chunks.scoreCounter = score;
 			chunks.timescaleIncrease = 0.01f;
 			chunks.platformStartDistance = 8;
-			chunks.lowSpeed = 6;
-			chunks.highSpeed = 8;
+			chunks.lowSpeed = 90;
+			chunks.highSpeed = 120;
 			chunks.lowInterval = 1.2f;
 			chunks.highInterval = 1.6f;
 			chunks.lowClusterSize = 2;
@@ -271,7 +297,7 @@ namespace Example
 			follow.rotationDamping = 5;
 			Tween(Camera, "toMainMenu", DOTweenAnimationType.Move, new Vector3(0, 6, -12.8f), 0.5f);
 			Tween(Camera, "toGameplay", DOTweenAnimationType.Move, new Vector3(0, 4, -12.8f), 0.5f);
-			Tween(Camera, "toCharacterSelect", DOTweenAnimationType.Move, new Vector3(0, 3, -8f), 0.5f);
+			Tween(Camera, "toCharacterSelect", DOTweenAnimationType.Move, new Vector3(0, 3, -15f), 0.5f);
 
 			builder.mainCamera = Camera.GetComponent<Camera>();
 		}
@@ -286,13 +312,18 @@ namespace Example
 			game.enableThemeSelection = true;
 			game.challengesEnabled = true;
 			game.enableFeverMode = true;
+			game.levelNumber = 20;
+			game.endlessLevelNumber = 10;
+			game.PerfectJumpPrecision = 2;
 			GameObject coin = Prefab("Coin");
 			coin.AddComponent<BoxCollider>().isTrigger = true;
-			coin.AddComponent<CurrencyObject>();
+			coin.AddComponent<CurrencyObject>().ps = Child(coin, "Sparkle").AddComponent<ParticleSystem>();
 			game.currencyObject = coin;
-			game.currencyVerticalOffset = 1;
+			game.currencyVerticalOffset = 1.5f;
 			game.currencyRangeMin = 3;
 			game.currencyRangeMax = 4;
+
+			Systems.AddComponent<CharacterUnlockStarter>();
 
 			ThemeManager themes = Systems.AddComponent<ThemeManager>();
 			themes.DefaultThemes = new Theme[] { Themes[0] };
@@ -306,6 +337,39 @@ namespace Example
 			Systems.AddComponent<AlrenixAnimationHandler>();
 			Systems.AddComponent<AudioController>();
 			Systems.AddComponent<AdsManagerInfo>();
+			VibrationManager vibration = Systems.AddComponent<VibrationManager>();
+			vibration.vibrationButton = Child(Systems, "VibrationButton");
+		}
+
+		/// <summary>
+		/// The revive offer: a prefab screen that ReviveManager builds under the canvas on the first
+		/// death, with its video, pay and refuse buttons, status and countdown.
+		/// </summary>
+		void BuildRevive()
+		{
+			GameObject prefab = Prefab("ReviveScreen");
+			prefab.AddComponent<CanvasGroup>();
+			ReviveScreen screen = prefab.AddComponent<ReviveScreen>();
+			Button video = ButtonTo(prefab, "ReviveVideoButton", screen.OnClickVideoButton);
+			Child(video.gameObject, "VideoTimer").AddComponent<Image>();
+			Button pay = ButtonTo(prefab, "RevivePayButton", screen.OnClickAcceptRevive);
+			Child(pay.gameObject, "PayTimer").AddComponent<Image>();
+			screen.YesButtonPrice = Label(pay.gameObject, "RevivePrice");
+			ButtonTo(prefab, "ReviveNoButton", screen.OnClickRefuseRevive);
+			typeof(ReviveScreen).GetField("VideoButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, video.gameObject);
+			typeof(ReviveScreen).GetField("YesButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, pay.gameObject);
+			screen.StatusText = Label(prefab, "ReviveStatus");
+			screen.StatusBarText = Label(prefab, "ReviveStatusBar");
+			screen.StatusSlider = Child(prefab, "ReviveSlider").AddComponent<Slider>();
+			screen.countdownAnimation = Child(prefab, "ReviveCountdown");
+			Tween(Child(screen.countdownAnimation, "Ring"), "", DOTweenAnimationType.Scale, Vector3.zero, 3);
+			screen.countdownAnimation.SetActive(false);
+
+			ReviveManager revive = Systems.AddComponent<ReviveManager>();
+			revive.reviveUIData = ScriptableObject.CreateInstance<ReviveUIData>();
+			revive.reviveUIData.name = "ReviveUI";
+			revive.reviveUIData.UIPrefab = prefab;
+			revive.screenParent = Canvas.transform;
 		}
 
 		/// <summary>
@@ -315,9 +379,10 @@ namespace Example
 		{
 			Canvas = Root("Canvas");
 			BuildCharacterMenus();
+			BuildRevive();
 
 			GameObject menu = Child(Canvas, "MainMenu");
-			MainMenu main = menu.AddComponent<MainMenu>();
+			MainMenu main = MainMenu = menu.AddComponent<MainMenu>();
 			main.canvasGroup = menu.AddComponent<CanvasGroup>();
 			main.HighScore = Label(menu, "HighScore");
 			main.LastScore = Label(menu, "LastScore");

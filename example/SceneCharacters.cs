@@ -39,11 +39,10 @@ namespace Example
 		/// </summary>
 		void BuildCharacterMenus()
 		{
-			GameObject holder = Root("CharacterHolder");
-			holder.AddComponent<CharacterHolder>();
-
 			GameObject carousel = Child(Canvas, "CharacterSelect");
 			CharacterSelect = carousel.AddComponent<CharacterSelect>();
+			// The carousel's models are shown, and collide, only while the carousel is open.
+			Child(carousel, "CharacterHolder").AddComponent<CharacterHolder>();
 			CharacterSelect.SelectRandomCharacterSwitch = Child(carousel, "RandomSwitch").AddComponent<Switch>();
 			CharacterSelect.SelectRandomCharacterSwitch.graphic = Child(CharacterSelect.SelectRandomCharacterSwitch.gameObject, "Knob").AddComponent<Image>();
 			CharacterSelect.SelectRandomCharacterSwitch.PanelColor = new Color[] { Color.grey, Rgb(0.2f, 0.8f, 0.3f) };
@@ -131,6 +130,8 @@ namespace Example
 					textOnActive = Label(tabButton.gameObject, "Label", tabNames[i])
 				};
 			}
+			// The scroll view starts on the characters' grid.
+			CharacterThemeMenu.scroll.content = CharacterThemeMenu.tabs[0].scrollContent;
 		}
 	}
 }

@@ -138,6 +138,9 @@ namespace UnityEngine {
 
 		internal static void Send(Object target, string name, object arg = null)
 		{
+			// A component already handed to Destroy is not woken or enabled any more.
+			if ((name == "Awake" || name == "OnEnable" || name == "Start") && Engine.pendingDestroy.Contains(target))
+				return;
 			MethodInfo m = arg == null ? Find(target.GetType(), name, 0) : Find(target.GetType(), name, 1) ?? Find(target.GetType(), name, 0);
 			if (m == null)
 				return;

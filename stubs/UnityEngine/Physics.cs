@@ -139,6 +139,10 @@ namespace UnityEngine {
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 					if (ra == null && rb == null || ra != null && ra == rb)
 						continue;
+					// As in Unity, a collision needs a body that is not kinematic; a trigger does not.
+					bool dynamic = ra != null && !ra.isKinematic || rb != null && !rb.isKinematic;
+					if (!dynamic && !a.isTrigger && !b.isTrigger)
+						continue;
 					var key = (a, b);
 					now.Add(key);
 					if (!touching.Contains(key))
