@@ -24,6 +24,8 @@ namespace Example
 			Engine.Reset(dataDir, seed);
 			Scene = new Scene();
 			Scene.Build();
+			// Once the objects exist, as Unity raises sceneLoaded after a scene's Awakes.
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
 			Engine.Step();
 		}
 
@@ -47,9 +49,7 @@ namespace Example
 					Engine.Step();
 					break;
 				case "click":
-					Button button = Active<Button>(Arg(words, 1));
-					if (button.interactable)
-						button.onClick.Invoke();
+					Click(Arg(words, 1));
 					Engine.Step();
 					break;
 				case "toggle":
@@ -85,6 +85,36 @@ namespace Example
 			if (found == null)
 				throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
 			return found;
+		}
+
+		/// <summary>
+		/// A tap on the named object, unless a canvas group above it blocks input: a button takes
+		/// it as a click when it and its groups are interactable; any other object gets the
+		/// pointer down, up and click.
+		/// </summary>
+		static void Click(string name)
+		{
+			Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+			GameObject target = button != null ? button.gameObject : Active<Transform>(name).gameObject;
+			for (Transform t = target.transform; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (group != null && (!group.blocksRaycasts || button != null && !group.interactable))
+					return;
+			}
+			if (button != null)
+			{
+				if (button.interactable)
+					button.onClick.Invoke();
+				return;
+			}
+			PointerEventData data = new PointerEventData();
+			foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
+				h.OnPointerDown(data);
+			foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>())
+				h.OnPointerUp(data);
+			foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
+				h.OnPointerClick(data);
 		}
 
 		static void Drag(string name, float dx)

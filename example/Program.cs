@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 
 namespace Example
 {
@@ -13,15 +14,23 @@ namespace Example
 		{
 			string data = Path.Combine(Path.GetTempPath(), "stackjump-data");
 			int seed = 1;
-			for (int i = 0; i + 1 < args.Length; i += 2)
+			for (int i = 0; i < args.Length; i++)
 			{
-				if (args[i] == "--data")
-					data = args[i + 1];
-				else if (args[i] == "--seed")
-					seed = int.Parse(args[i + 1]);
+				if (args[i] == "--data" && i + 1 < args.Length)
+					data = args[++i];
+				else if (args[i] == "--seed" && i + 1 < args.Length)
+					seed = int.Parse(args[++i]);
+				else if (args[i] == "--switch" && i + 1 < args.Length)
+					Scene.StartSwitchServer(args[++i]);
+				else if (args[i] == "--gdpr")
+					VoodooSauce.GdprApplies = true;
+				else if (args[i] == "--no-reward")
+					UnityEngine.AndroidBridge.AdResultFlag = "0";
+				else if (args[i] == "--vibration")
+					Scene.AndroidVibration = true;
 				else
 				{
-					Console.Error.WriteLine("usage: Example --data DIR [--seed N] < commands.txt");
+					Console.Error.WriteLine("usage: Example --data DIR [--seed N] [--switch FILE] [--gdpr] [--no-reward] [--vibration] < commands.txt");
 					return 2;
 				}
 			}
@@ -38,6 +47,9 @@ namespace Example
 					Console.Error.WriteLine(e.Message);
 				}
 			}
+			// Quitting destroys the scene, as Unity does, so the saves made in OnDestroy run.
+			Engine.Reset(data, seed);
+			Scene.StopSwitchServer();
 			return 0;
 		}
 	}

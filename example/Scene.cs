@@ -253,7 +253,7 @@ namespace Example
 			environment.transform.position = new Vector3(0, -0.45f, 0);
 
 			GameObject tower = Root("Tower");
-			GameObject scenery = Root("Scenery");
+			GameObject scenery = roots.Find(root => root.name == "Scenery");
 
 			GameObject hud = Root("HUD");
 			Text score = Label(hud, "ScoreCounter", "0");
@@ -276,7 +276,7 @@ namespace Example
 			chunks.highClusterSize = 3;
 			chunks.blockFlashCurve = Linear();
 
-			ThemeBuilder builder = scenery.AddComponent<ThemeBuilder>();
+			ThemeBuilder builder = scenery.GetComponent<ThemeBuilder>();
 			builder.themes = Themes;
 			builder.scoreCounter = score;
 			builder.scoreIndicator = indicator;
@@ -379,6 +379,9 @@ namespace Example
 		{
 			Canvas = Root("Canvas");
 			BuildCharacterMenus();
+			// The theme builder starts after the character menus and before the main menu, whose
+			// opening applies the selected theme over the character's.
+			Root("Scenery").AddComponent<ThemeBuilder>();
 			BuildRevive();
 
 			GameObject menu = Child(Canvas, "MainMenu");

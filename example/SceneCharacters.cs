@@ -104,13 +104,14 @@ namespace Example
 			CharacterThemeMenu.grayScaleUI = new Material((Shader)null);
 			ButtonTo(grid, "CharacterMenuBack", () => { CharacterThemeMenu.CloseMenu(); MainMenu.instance.Open(); });
 
-			CharacterThemeMenu.characterHolder = Child(grid, "CharacterTiles").transform;
+			// The grids are scroll contents: a RectTransform takes the place of their Transform.
+			CharacterThemeMenu.characterHolder = Child(grid, "CharacterTiles").AddComponent<RectTransform>();
 			GameObject characterTile = Prefab("CharacterTile");
 			Tile(characterTile);
 			CharacterThemeMenu.characterTileObject = characterTile;
 			CharacterThemeMenu.randomCharacterTile = Tile(Child(CharacterThemeMenu.characterHolder.gameObject, "RandomCharacter"));
 
-			CharacterThemeMenu.themeHolder = Child(grid, "ThemeTiles").transform;
+			CharacterThemeMenu.themeHolder = Child(grid, "ThemeTiles").AddComponent<RectTransform>();
 			GameObject themeTile = Prefab("ThemeTile");
 			Tile(themeTile);
 			CharacterThemeMenu.themeTileObject = themeTile;
@@ -126,7 +127,7 @@ namespace Example
 				Button tabButton = ButtonTo(grid, tabNames[i], () => CharacterThemeMenu.SwitchTab(tab));
 				CharacterThemeMenu.tabs[i] = new CharacterThemeMenu.TabProperties {
 					enableOnActive = new Transform[] { i == 0 ? CharacterThemeMenu.characterHolder : CharacterThemeMenu.themeHolder },
-					scrollContent = (i == 0 ? CharacterThemeMenu.characterHolder : CharacterThemeMenu.themeHolder).gameObject.AddComponent<RectTransform>(),
+					scrollContent = (RectTransform)(i == 0 ? CharacterThemeMenu.characterHolder : CharacterThemeMenu.themeHolder),
 					textOnActive = Label(tabButton.gameObject, "Label", tabNames[i])
 				};
 			}

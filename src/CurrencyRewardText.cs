@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using Alrenix.Framework.Events;
+using Alrenix.Framework.Rewards;
 
 /// <summary>
 /// Popup showing a coin reward with its animations and particles.
@@ -14,6 +16,19 @@ public class CurrencyRewardText : MonoBehaviour {
     private void Awake()
     {
         Instance = this;
+        // Challenge rewards wait in their queue until the main menu opens after the run.
+        GameEventManager.Instance.Subscribe("ChallengeRewardEarned", OnRewardEarned);
+        GameEventManager.Instance.Subscribe("OnMenuOpened", OnMenuOpened);
+    }
+
+    void OnRewardEarned(object sender, GameEventArgs args)
+    {
+        SetCurrency(((Reward)args.GetArg(0)).GetValue());
+    }
+
+    void OnMenuOpened(object sender, GameEventArgs args)
+    {
+        GameEventManager.Instance.DequeueAll("ChallengeRewardEarned");
     }
 
     public void SetCurrency(int amount) {

@@ -24,12 +24,14 @@ namespace Alrenix.Framework
             {
                 if (positiveSound.Length > 0)
                 {
+                    AudioController.Play(positiveSound);
                 }
             }
             else
             {
                 if (negativeSound.Length > 0)
                 {
+                    AudioController.Play(negativeSound);
                 }
             }
         }

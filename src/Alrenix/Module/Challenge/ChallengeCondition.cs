@@ -1,7 +1,6 @@
 using UnityEngine;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// A named condition a challenge can refer to: the game event it watches and what that event
 	/// does to the run.

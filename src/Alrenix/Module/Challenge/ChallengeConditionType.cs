@@ -1,5 +1,4 @@
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// What a condition's event does to the current run: Failure fails it, Success must happen
 	/// for it to count, StopProgress stops progress for the rest of the run, StartProgress lets

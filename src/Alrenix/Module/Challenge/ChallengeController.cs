@@ -1,8 +1,7 @@
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Utility;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// Drives the current challenge: binds its objective and condition events to the model, runs
 	/// its completion check at the end of each run ("OnDeath"), and on completion pays the reward,

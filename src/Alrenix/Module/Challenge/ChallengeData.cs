@@ -2,8 +2,7 @@ using UnityEngine;
 using I2.Loc;
 using Alrenix.Framework.Utility;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// One challenge: the objective event that counts, its X/Y/Z targets per iteration (X the
 	/// amount, Y an upper limit when above X, Z the number of runs that must reach X), the text

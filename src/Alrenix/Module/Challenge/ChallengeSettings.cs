@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Alrenix.Framework.Rewards;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// The challenge list in play order, how many challenges there are in all, the reward per
 	/// challenge number, the named conditions, and the progress-list options.

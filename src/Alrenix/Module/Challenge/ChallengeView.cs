@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alrenix.Framework.Events;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// Shows the current challenge's text and its progress as "progress/target" and a fill. It
 	/// listens from Awake, so it hears the first challenge started by the manager's Start.

@@ -1,7 +1,6 @@
 using UnityEngine;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// Stands in for the current challenge once all are done. Its data is a blank challenge named
 	/// by the text, so callers that read the data's name or text still work.

@@ -1,7 +1,6 @@
 using Alrenix.Framework.Events;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// A handler bound to its receiver by CreateEvent; ChallengeEventFactory subscribes its
 	/// ExecuteEvent to the named game event.

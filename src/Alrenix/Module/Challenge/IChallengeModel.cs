@@ -1,5 +1,4 @@
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// The current challenge as the manager and controller see it: a real ChallengeModel, or an
 	/// EmptyChallengeModel once every challenge is done.

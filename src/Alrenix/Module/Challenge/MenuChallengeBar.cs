@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alrenix.StackJump.Themes;
 
-namespace Alrenix.Module.Challenge
-{
+namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// The main menu's challenge bar. Its fill takes the theme's complete colour and its
 	/// background the incomplete colour, each graphic keeping its own alpha. It repaints when

@@ -115,6 +115,8 @@ namespace Alrenix.StackJump.Gameplay {
 			ChunksManager.instance.StartGame();
 			Player.Instance.StartGame();
 			gameStarted = true;
+			if (SplitTestManager.Instance)
+				SplitTestManager.Instance.OnGameStarted();
 		}
 
 		/// <summary>

@@ -10,11 +10,13 @@ namespace Alrenix.StackJump.LevelManager {
 	public class LevelSettings : ScriptableObject
 	{
 		/// <summary>
-		/// Endless stays first: callers test (int)gameMode == 0 for it.
+		/// Endless stays first: callers test (int)gameMode == 0 for it. Normal is a preset level
+		/// with no special rule.
 		/// </summary>
 		public enum GameMode
 		{
 			Endless,
+			Normal,
 			PerfectJumps,
 			Fireball
 		}

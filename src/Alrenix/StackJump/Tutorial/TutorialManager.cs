@@ -7,6 +7,7 @@ using Alrenix.StackJump.UI;
 using System.Collections;
 using Alrenix.Framework.Saving;
 using Alrenix.Framework.Utility;
+using Alrenix.Framework.Events;
 
 namespace Alrenix.StackJump.Tutorial
 {
@@ -38,6 +39,7 @@ namespace Alrenix.StackJump.Tutorial
         void Awake()
         {
             instance = this;
+            GameEventManager.Instance.Subscribe("OnMenuOpened", (sender, args) => TryShowCharacterTutorial());
         }
 
         void Start()

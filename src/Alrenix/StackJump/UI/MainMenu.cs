@@ -131,6 +131,7 @@ namespace Alrenix.StackJump.UI {
 
 			isOpen = true;
 			base.gameObject.SetActive(true);
+			crossPromoCoroutine = StartCoroutine(_COShowCrossPromo());
 			Camera.main.GetComponent<CameraFollow>().StartAnimationFromCurrentPosition("toMainMenu");
 
 			AudioController.Instance.PlaySound("menuSwoosh");
