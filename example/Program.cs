@@ -28,9 +28,13 @@ namespace Example
 					UnityEngine.AndroidBridge.AdResultFlag = "0";
 				else if (args[i] == "--vibration")
 					Scene.AndroidVibration = true;
+				else if (args[i] == "--leveling")
+					Scene.Leveling = true;
+				else if (args[i] == "--event-log")
+					Scene.EventLog = true;
 				else
 				{
-					Console.Error.WriteLine("usage: Example --data DIR [--seed N] [--switch FILE] [--gdpr] [--no-reward] [--vibration] < commands.txt");
+					Console.Error.WriteLine("usage: Example --data DIR [--seed N] [--switch FILE] [--gdpr] [--no-reward] [--vibration] [--leveling] [--event-log] < commands.txt");
 					return 2;
 				}
 			}

@@ -18,6 +18,9 @@ namespace Example
 {
 	public partial class Scene
 	{
+		// Setting (--event-log): every event operation goes to the log.
+		public static bool EventLog;
+
 		public EventData GameEvents;
 		public LevelController LevelController;
 
@@ -25,7 +28,7 @@ namespace Example
 		/// The event framework, the UI animation pieces and the utilities: subscribers that react
 		/// to the game's events, the front screen that follows the main menu, the game-over banner
 		/// that holds the end chain until it has faded, the total-score counter, the perfect popup,
-		/// the click guard on the buy button, the debug event log switch and the level controller.
+		/// the click guard on the buy button, the debug event log and the level controller.
 		/// </summary>
 		partial void BuildFramework()
 		{
@@ -100,17 +103,8 @@ namespace Example
 			});
 			Subscriber(framework, events[3], menuFront.CloseMenu);
 
-			// Every event operation goes to the log while the switch is on.
-			GameObject loggerPrefab = Prefab("EventLogger");
-			loggerPrefab.AddComponent<DebugEventLogger>();
-			GameObject logger = null;
-			Child(framework, "EventLogToggle").AddComponent<Toggle>().onValueChanged.AddListener(on =>
-			{
-				if (on)
-					logger = Object.Instantiate(loggerPrefab);
-				else
-					Object.Destroy(logger);
-			});
+			if (EventLog)
+				framework.AddComponent<DebugEventLogger>();
 
 			// A second tap on the buy button within the guard's time is dropped.
 			CharacterSelect.CharacterBuyButton.AddComponent<CanvasGroup>();

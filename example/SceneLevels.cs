@@ -13,6 +13,9 @@ namespace Example
 {
 	public partial class Scene
 	{
+		// Setting (--leveling): endless runs are split into levels.
+		public static bool Leveling;
+
 		/// <summary>
 		/// Names a level tile after its category and level ("Level3-1"), so a player can click it.
 		/// </summary>
@@ -57,7 +60,7 @@ namespace Example
 
 		/// <summary>
 		/// The preset levels (four categories, one a page of the level menu), the level menu with
-		/// its tiles, the main menu's levels button and the leveling mode's switch.
+		/// its tiles, the main menu's levels button and the leveling mode's settings.
 		/// </summary>
 		partial void BuildLevels()
 		{
@@ -99,6 +102,7 @@ namespace Example
 			LevelingManager leveling = Systems.GetComponent<LevelingManager>();
 			leveling.firstLevelStacks = 3;
 			leveling.stacksIncreasePerLevel = 1;
+			leveling.IsLevelingActive = Leveling;
 
 			GameObject root = Child(Canvas, "LevelSelectMenu");
 			LevelSelectMenu menu = root.AddComponent<LevelSelectMenu>();
@@ -153,20 +157,13 @@ namespace Example
 			GameObject hud = Child(Canvas, "LevelHud");
 			hud.SetActive(false);
 			menu.EnableOnLevelStart = new Transform[] { hud.transform };
-			ButtonTo(hud, "LevelExitButton", () => {
-				GameManager.instance.gameStarted = false;
-				ChunksManager.instance.GameOver();
-				menu.OnLevelExit();
-			});
+			ButtonTo(hud, "LevelExitButton", menu.OnLevelExit);
 
 			GameObject mainMenu = MainMenu.gameObject;
 			Button levels = ButtonTo(mainMenu, "LevelsButton", () => { MainMenu.Close(); menu.OpenMenu(); });
 			MainMenuButtonFill fill = Child(levels.gameObject, "LevelsFill").AddComponent<MainMenuButtonFill>();
 			fill.fillType = MainMenuButtonFill.FillType.Levels;
 			fill.image = fill.gameObject.AddComponent<Image>();
-
-			// Leveling mode splits endless runs into levels while it is on.
-			Child(mainMenu, "LevelingToggle").AddComponent<Toggle>().onValueChanged.AddListener(on => LevelingManager.Instance.IsLevelingActive = on);
 		}
 	}
 }

@@ -118,8 +118,9 @@ namespace Tests
 		public void LevelingStartsTheNextLevelWithTheScoreKept()
 		{
 			Host host = Play.Start(Play.NewDataDir());
-			Play.Run(host, "wait 1", "toggle LevelingToggle on", "tap");
 			LevelingManager leveling = LevelingManager.Instance;
+			leveling.IsLevelingActive = true;
+			Play.Run(host, "wait 1", "tap");
 			Play.Jump(host);
 			Assert.Equal(1 / 3f, leveling.progressBar.fillAmount, 3);
 			Play.Jump(host);
