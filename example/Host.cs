@@ -79,9 +79,14 @@ namespace Example
 			return words[i];
 		}
 
+		static T Find<T>(string name) where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+		}
+
 		static T Active<T>(string name) where T : Component
 		{
-			T found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+			T found = Find<T>(name);
 			if (found == null)
 				throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
 			return found;
@@ -94,7 +99,7 @@ namespace Example
 		/// </summary>
 		static void Click(string name)
 		{
-			Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+			Button button = Find<Button>(name);
 			GameObject target = button != null ? button.gameObject : Active<Transform>(name).gameObject;
 			for (Transform t = target.transform; t != null; t = t.parent)
 			{
@@ -131,7 +136,7 @@ namespace Example
 				h.OnEndDrag(data);
 		}
 
-		public static void Show(TextWriter output)
+		static void Show(TextWriter output)
 		{
 			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.gameObject.activeInHierarchy).OrderBy(t => t.gameObject.name, StringComparer.Ordinal))
 				output.WriteLine(text.gameObject.name + ": " + text.text);

@@ -34,7 +34,7 @@ namespace Example
 					Scene.EventLog = true;
 				else
 				{
-					Console.Error.WriteLine("usage: Example --data DIR [--seed N] [--switch FILE] [--gdpr] [--no-reward] [--vibration] [--leveling] [--event-log] < commands.txt");
+					Console.Error.WriteLine("usage: Example [--data DIR] [--seed N] [--switch FILE] [--gdpr] [--no-reward] [--vibration] [--leveling] [--event-log] < commands.txt");
 					return 2;
 				}
 			}

@@ -28,7 +28,7 @@ namespace Example
 	{
 		readonly List<GameObject> roots = new List<GameObject>();
 
-		public GameObject Camera, Systems, Canvas;
+		public GameObject Systems, Canvas;
 		public MainMenu MainMenu;
 		public Theme[] Themes;
 		public CharacterSettings Characters;
@@ -115,6 +115,22 @@ namespace Example
 		static Color Rgb(float r, float g, float b)
 		{
 			return new Color(r, g, b, 1);
+		}
+
+		static AlrenixAnimator ScaleAnimator(GameObject go, Vector3 from, float duration)
+		{
+			AlrenixAnimator animator = go.AddComponent<AlrenixAnimator>();
+			animator.animationWrapper = new AlrenixAnimationWrapper {
+				objectToLerp = go, animationType = AnimationType.Scale, curve = Linear(),
+				duration = duration, startScale = from, endScale = Vector3.one
+			};
+			return animator;
+		}
+
+		// Sets a serialized private field, as the inspector does.
+		static void SetField(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 		}
 
 		/// <summary>
@@ -286,20 +302,18 @@ namespace Example
 			builder.uiColor = new Graphic[0];
 			builder.environmentContainer = scenery.transform;
 
-			Camera = Root("Main Camera");
-			Camera.transform.position = new Vector3(0, 6, -12.8f);
-			Camera.AddComponent<Camera>();
-			CameraFollow follow = Camera.AddComponent<CameraFollow>();
+			GameObject camera = Root("Main Camera");
+			camera.transform.position = new Vector3(0, 6, -12.8f);
+			builder.mainCamera = camera.AddComponent<Camera>();
+			CameraFollow follow = camera.AddComponent<CameraFollow>();
 			follow.cameraMoveUpCurve = Linear();
 			follow.cameraMoveUpTime = 0.3f;
 			follow.finalMoveOutCurve = Linear();
 			follow.finalMoveOutTime = 1f;
 			follow.rotationDamping = 5;
-			Tween(Camera, "toMainMenu", DOTweenAnimationType.Move, new Vector3(0, 6, -12.8f), 0.5f);
-			Tween(Camera, "toGameplay", DOTweenAnimationType.Move, new Vector3(0, 4, -12.8f), 0.5f);
-			Tween(Camera, "toCharacterSelect", DOTweenAnimationType.Move, new Vector3(0, 3, -15f), 0.5f);
-
-			builder.mainCamera = Camera.GetComponent<Camera>();
+			Tween(camera, "toMainMenu", DOTweenAnimationType.Move, new Vector3(0, 6, -12.8f), 0.5f);
+			Tween(camera, "toGameplay", DOTweenAnimationType.Move, new Vector3(0, 4, -12.8f), 0.5f);
+			Tween(camera, "toCharacterSelect", DOTweenAnimationType.Move, new Vector3(0, 3, -15f), 0.5f);
 		}
 
 		/// <summary>
@@ -336,6 +350,8 @@ namespace Example
 			leveling.levelText = Label(leveling.panel, "LevelNumber");
 			Systems.AddComponent<AlrenixAnimationHandler>();
 			Systems.AddComponent<AudioController>();
+			// Each perfect landing of a streak plays its sound a step higher.
+			AudioController.PitchStep["Perfect"] = 0.1f;
 			Systems.AddComponent<AdsManagerInfo>();
 			VibrationManager vibration = Systems.AddComponent<VibrationManager>();
 			vibration.vibrationButton = Child(Systems, "VibrationButton");
@@ -356,8 +372,8 @@ namespace Example
 			Child(pay.gameObject, "PayTimer").AddComponent<Image>();
 			screen.YesButtonPrice = Label(pay.gameObject, "RevivePrice");
 			ButtonTo(prefab, "ReviveNoButton", screen.OnClickRefuseRevive);
-			typeof(ReviveScreen).GetField("VideoButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, video.gameObject);
-			typeof(ReviveScreen).GetField("YesButton", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, pay.gameObject);
+			SetField(screen, "VideoButton", video.gameObject);
+			SetField(screen, "YesButton", pay.gameObject);
 			screen.StatusText = Label(prefab, "ReviveStatus");
 			screen.StatusBarText = Label(prefab, "ReviveStatusBar");
 			screen.StatusSlider = Child(prefab, "ReviveSlider").AddComponent<Slider>();
@@ -401,12 +417,7 @@ namespace Example
 			Tween(currency, "", DOTweenAnimationType.Move, new Vector3(0, -50, 0), 0.3f);
 			GameObject bar = Child(currency, "CurrencyBar");
 			Text counterText = Label(bar, "CurrencyCounter", "0");
-			CurrencyCounter counter = counterText.gameObject.AddComponent<CurrencyCounter>();
-			counter.Animation = counterText.gameObject.AddComponent<AlrenixAnimator>();
-			counter.Animation.animationWrapper = new AlrenixAnimationWrapper {
-				objectToLerp = counterText.gameObject, animationType = AnimationType.Scale, curve = Linear(),
-				duration = 0.2f, startScale = Vector3.one * 1.2f, endScale = Vector3.one
-			};
+			counterText.gameObject.AddComponent<CurrencyCounter>().Animation = ScaleAnimator(counterText.gameObject, Vector3.one * 1.2f, 0.2f);
 
 			GameObject perfect = Child(Canvas, "PerfectJumpCounter");
 			PerfectJumpCounterUI perfectUi = perfect.AddComponent<PerfectJumpCounterUI>();
@@ -414,7 +425,6 @@ namespace Example
 			perfectUi.text = Label(perfectUi.content.gameObject, "PerfectJumpCount");
 			perfectUi.anim = Tween(perfectUi.content.gameObject, "", DOTweenAnimationType.Scale, Vector3.one, 0.2f);
 			perfectUi.moveAnim = Tween(perfect, "", DOTweenAnimationType.Move, new Vector3(0, 20, 0), 0.2f);
-
 		}
 	}
 }

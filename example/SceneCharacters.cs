@@ -116,7 +116,6 @@ namespace Example
 			Tile(themeTile);
 			CharacterThemeMenu.themeTileObject = themeTile;
 			CharacterThemeMenu.randomThemeTile = Tile(Child(CharacterThemeMenu.themeHolder.gameObject, "RandomTheme"));
-			CharacterThemeMenu.randomThemeTile.GetComponent<Button>().onClick.AddListener(CharacterThemeMenu.randomThemeTile.OnPress);
 			CharacterThemeMenu.tabNewThemeUnlocks = Child(grid, "NewThemes").transform;
 
 			string[] tabNames = { "CharactersTab", "ThemesTab" };

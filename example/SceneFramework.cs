@@ -1,4 +1,3 @@
-using System.Reflection;
 using Alrenix.Framework;
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Events.Logging;
@@ -21,7 +20,6 @@ namespace Example
 		// Setting (--event-log): every event operation goes to the log.
 		public static bool EventLog;
 
-		public EventData GameEvents;
 		public LevelController LevelController;
 
 		/// <summary>
@@ -37,9 +35,9 @@ namespace Example
 			GameObject front = Child(Canvas, "FrontScreen");
 			MenuFront menuFront = front.AddComponent<MenuFront>();
 
-			GameEvents = ScriptableObject.CreateInstance<EventData>();
-			GameEvents.name = "GameEvents";
-			SetSerialized(GameEvents, "eventNames", new string[] { "OnDeath", "OnPerfectJump", "OnMenuOpened", "OnMenuClosed", "OnGameEnd" });
+			EventData gameEvents = ScriptableObject.CreateInstance<EventData>();
+			gameEvents.name = "GameEvents";
+			SetField(gameEvents, "eventNames", new string[] { "OnDeath", "OnPerfectJump", "OnMenuOpened", "OnMenuClosed", "OnGameEnd" });
 
 			// Game over: the banner pops in when the run ends; as the first step of the end chain
 			// it fades out, and only then the chain goes on to the menus.
@@ -93,7 +91,7 @@ namespace Example
 			counter.animationEnd = "hide";
 			counter.numberIncreaseDisplay = increase;
 
-			string[] events = GameEvents.GetEventNames();
+			string[] events = gameEvents.GetEventNames();
 			Subscriber(framework, events[0], () => banner.SetActive(true));
 			Subscriber(framework, events[1], () => perfect.SetActive(true));
 			Subscriber(framework, events[2], () =>
@@ -138,19 +136,13 @@ namespace Example
 			LevelController.stacks = new System.Collections.Generic.List<GameObject> { stackA, stackB };
 		}
 
-		static void SetSerialized(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-		}
-
-		static EventSubscriber Subscriber(GameObject parent, string eventName, UnityAction action)
+		static void Subscriber(GameObject parent, string eventName, UnityAction action)
 		{
 			EventSubscriber subscriber = Child(parent, eventName + "Subscriber").AddComponent<EventSubscriber>();
 			UnityEvent onEvent = new UnityEvent();
 			onEvent.AddListener(action);
-			SetSerialized(subscriber, "eventName", eventName);
-			SetSerialized(subscriber, "onEvent", onEvent);
-			return subscriber;
+			SetField(subscriber, "eventName", eventName);
+			SetField(subscriber, "onEvent", onEvent);
 		}
 
 		static AlrenixMultiAnimator MultiAnimator(string name, AlrenixAnimationWrapper animation)

@@ -48,16 +48,6 @@ namespace Example
 			return level;
 		}
 
-		static AlrenixAnimator ScaleAnimator(GameObject go, Vector3 from, float duration)
-		{
-			AlrenixAnimator animator = go.AddComponent<AlrenixAnimator>();
-			animator.animationWrapper = new AlrenixAnimationWrapper {
-				objectToLerp = go, animationType = AnimationType.Scale, curve = Linear(),
-				duration = duration, startScale = from, endScale = Vector3.one
-			};
-			return animator;
-		}
-
 		/// <summary>
 		/// The preset levels (four categories, one a page of the level menu), the level menu with
 		/// its tiles, the main menu's levels button and the leveling mode's settings.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Alrenix.Framework;
 using Alrenix.StackJump.Audio;
 using Alrenix.StackJump.UI;
@@ -34,11 +33,6 @@ namespace Example
 		{
 			SwitchServer.Stop();
 			WWW.HostMap.Remove(SwitchHost);
-		}
-
-		static void SetField(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 		}
 
 		/// <summary>
@@ -240,10 +234,6 @@ namespace Example
 
 			Dictionary<string, string> terms = LocalizationManager.Terms;
 			terms["Coins Total"] = "You have {COINS} coins";
-			terms["Quit Stack Jump"] = "Quit Crazy Bounce";
-			terms["Are you sure you want to stop playing Stack Jump"] = "Are you sure you want to stop playing?";
-			terms["Yes"] = "Yes";
-			terms["No"] = "No";
 			foreach (var character in Characters.Characters)
 				terms[character.DescriptionTermData] = character.UnlockRequirement ? "Reach a score of " + character.Value : "Buy " + character.Name + " with coins";
 		}

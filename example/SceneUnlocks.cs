@@ -45,9 +45,10 @@ namespace Example
 			for (int i = 0; i < Characters.Categories.Length; i++)
 				Label(titles, "Category" + i).gameObject.AddComponent<CategoryTitle>().id = i;
 
-			// A theme tile picks its theme; its name lets the player click it.
+			// A theme tile (and the random one) picks its theme; its name lets the player click it.
 			CharacterThemeMenuTile themeTile = CharacterThemeMenu.themeTileObject.GetComponent<CharacterThemeMenuTile>();
-			themeTile.GetComponent<Button>().onClick.AddListener(themeTile.OnPress);
+			foreach (CharacterThemeMenuTile tile in new CharacterThemeMenuTile[] { themeTile, CharacterThemeMenu.randomThemeTile })
+				tile.GetComponent<Button>().onClick.AddListener(tile.OnPress);
 			themeTile.gameObject.AddComponent<ThemeTileName>();
 			// The random tiles are never new.
 			CharacterThemeMenu.randomCharacterTile.NewMark.gameObject.SetActive(false);

@@ -1,5 +1,4 @@
 using Alrenix.Framework.Progress;
-using Alrenix.Framework.Saving;
 using Alrenix.Module.Challenge;
 using Alrenix.Module.Character;
 using Alrenix.StackJump.Themes;
@@ -22,22 +21,18 @@ namespace Tests
 		/// </summary>
 		static Host StartAt(string data, int index, int iteration, int number)
 		{
-			Engine.Reset(data, 1);
-			SaveManager.Save(index, "Challenge_Index");
-			SaveManager.Save(iteration, "Challenge_Iteration");
-			SaveManager.Save(number, "Challenge_Number");
-			return Play.Start(data);
+			return Play.StartWith(data, ("Save_Challenge_Index", index), ("Save_Challenge_Iteration", iteration), ("Save_Challenge_Number", number));
 		}
 
 		/// <summary>
 		/// Starts a run and makes the given jumps: the first landing is a plain one, later ones
 		/// are perfect.
 		/// </summary>
-		static void Run(Host host, int jumps, float lead = 0.55f)
+		static void Run(Host host, int jumps)
 		{
 			Play.Run(host, "wait 1", "tap");
 			for (int i = 0; i < jumps; i++)
-				Play.Jump(host, lead);
+				Play.Jump(host);
 		}
 
 		/// <summary>
@@ -164,14 +159,11 @@ namespace Tests
 			Die(host);
 			Assert.Equal(2, CharacterManager.Instance.GetUnlockedCount(false));
 		}
-	
+
 		[Fact]
 		public void TheCounterFollowsPickupsRewardsAndSpending()
 		{
-			string data = Play.NewDataDir();
-			Engine.Reset(data, 1);
-			SaveManager.Save(60, "Stat_TotalCurrency");
-			Host host = Play.Start(data);
+			Host host = Play.StartWith(Play.NewDataDir(), ("Save_Stat_TotalCurrency", 60));
 			Assert.Contains("CurrencyCounter: 60", Play.Run(host, "wait 1", "show"));
 
 			// The third block holds a coin; the challenge is met but pays only at the run's end.

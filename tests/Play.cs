@@ -28,6 +28,18 @@ namespace Tests
 			return new Host(dataDir, seed);
 		}
 
+		/// <summary>
+		/// Starts over a data folder that already holds the given saved numbers, as a player who
+		/// got there has them.
+		/// </summary>
+		public static Host StartWith(string dataDir, params (string key, int value)[] saved)
+		{
+			Engine.Reset(dataDir, 1);
+			foreach ((string key, int value) in saved)
+				PlayerPrefs.SetInt(key, value);
+			return Start(dataDir);
+		}
+
 		public static string Run(Host host, params string[] commands)
 		{
 			StringWriter output = new StringWriter();

@@ -33,6 +33,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BlocksAddedAfterAPauseStillComeRound()
+		{
+			Example.Host host = Play.Start(Play.NewDataDir());
+			Play.Run(host, "wait 1", "tap");
+			Play.Land(host, 1);
+			Play.Run(host, "click PauseButton", "wait 1", "click ResumeButton");
+			// The tower starts with 20 blocks and grows once fewer than 10 are left above: the 21st
+			// is added after the pause. (As the game speeds up, a jump's lead is taken a little
+			// longer.)
+			for (int i = 0; i < 20; i++)
+				Play.Jump(host, i % 2 == 0 ? 0.6f : 0.75f);
+			Assert.Equal(21, ChunksManager.instance.currentPlatformsCount);
+		}
+
+		[Fact]
 		public void PerfectLandingsBuildAStreakWithBonusScoreAndFever()
 		{
 			Example.Host host = Play.Start(Play.NewDataDir());
@@ -48,6 +63,7 @@ namespace Tests
 			Assert.Contains(Object.FindObjectsOfType<TextMesh>(), t => t.text == "+3");
 			Assert.NotNull(Player.Instance.transform.Find("FeverModeEffect(Clone)"));
 			Assert.Contains("play theme1Cheer", AudioController.Log);
+			Assert.Equal(1.6f, AudioController.Pitch["Perfect"], 3);
 
 			// A landing out of line breaks the streak and the fever.
 			Play.Jump(host, 0.75f);
@@ -55,6 +71,7 @@ namespace Tests
 			Assert.Equal(6, Player.Instance.perfectJumpCount);
 			Assert.False(PerfectJumpCounterUI.instance.content.gameObject.activeSelf);
 			Assert.Null(Player.Instance.transform.Find("FeverModeEffect(Clone)"));
+			Assert.False(AudioController.Pitch.ContainsKey("Perfect"));
 		}
 
 		[Fact]

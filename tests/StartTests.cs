@@ -2,7 +2,6 @@ using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Themes;
 using Alrenix.StackJump.UI;
 using Example;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -12,12 +11,7 @@ namespace Tests
 		[Fact]
 		public void StartShowsSavedScoresWithTheSavedCharacterAndItsTheme()
 		{
-			string data = Play.NewDataDir();
-			Engine.Reset(data, 1);
-			PlayerPrefs.SetInt("PPHighScore", 42);
-			PlayerPrefs.SetInt("PPScore", 7);
-
-			Host host = Play.Start(data);
+			Host host = Play.StartWith(Play.NewDataDir(), ("PPHighScore", 42), ("PPScore", 7));
 			string shown = Play.Run(host, "wait 1", "show");
 
 			Assert.True(MainMenu.instance.isOpen);

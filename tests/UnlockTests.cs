@@ -11,18 +11,11 @@ namespace Tests
 {
 	public class UnlockTests
 	{
-		static Host StartWith(string data, string key, int value)
-		{
-			Engine.Reset(data, 1);
-			PlayerPrefs.SetInt(key, value);
-			return Play.Start(data);
-		}
-
 		[Fact]
 		public void SelectedCharacterAndRandomChoiceAreKeptAfterRestart()
 		{
 			string data = Play.NewDataDir();
-			Host host = StartWith(data, "Save_CharacterUnlocked1", 1);
+			Host host = Play.StartWith(data, ("Save_CharacterUnlocked1", 1));
 			// In the carousel: random off, scroll on to Ball, back.
 			Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1", "drag RandomSwitch -50", "drag ScrollBar -500", "wait 1", "click CharacterSelectBack", "wait 1");
 			Assert.Equal("BallModel(Clone)", Player.Instance.gameObject.name);
@@ -44,7 +37,7 @@ namespace Tests
 		public void BuyingSpendsTheCostAndRaisesThePriceToItsCapAndTooFewCoinsBuyNothing()
 		{
 			string data = Play.NewDataDir();
-			Host host = StartWith(data, "Save_Stat_TotalCurrency", 550);
+			Host host = Play.StartWith(data, ("Save_Stat_TotalCurrency", 550));
 			string shown = Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1", "show");
 			Assert.Contains("BuyPrice: 100", shown);
 			Assert.Contains("UnlockedCount: 1/6", shown);
@@ -83,12 +76,11 @@ namespace Tests
 				Play.Jump(host);
 			Assert.False(CharacterManager.Instance.UnlockData[5].CharacterUnlocked);
 			Play.Jump(host, 0.2f);
-			shown = Play.Run(host, "wait 15", "show");
+			Play.Run(host, "wait 15");
 			Assert.True(MainMenu.instance.isOpen);
 			Assert.True(CharacterManager.Instance.UnlockData[5].CharacterUnlocked);
-			// The run also completed a challenge, whose random unlock's popup may come first.
-			for (int i = 0; i < 3 && !shown.Contains("UnlockName: Star"); i++)
-				shown = Play.Run(host, shown.Contains("ThemeUnlockTitle") ? "click ThemeUnlockClose" : "click UnlockClose", "wait 1", "show");
+			// The run also completed a challenge, whose random unlock's popup comes first.
+			shown = Play.Run(host, "click ThemeUnlockClose", "wait 1", "show");
 			Assert.Contains("UnlockName: Star", shown);
 		}
 
@@ -96,7 +88,7 @@ namespace Tests
 		public void StarsUnlockUnlocksItsThemeWhichIsSelectedAndKept()
 		{
 			string data = Play.NewDataDir();
-			Host host = StartWith(data, "Save_Stat_TopScore", 25);
+			Host host = Play.StartWith(data, ("Save_Stat_TopScore", 25));
 			// Star's theme is still locked: its tile picks nothing.
 			Play.Run(host, "wait 1", "click CharactersButton", "wait 0.5", "click ThemesTab", "click NightTheme");
 			Assert.Equal("Day", ThemeBuilder.instance.getActiveTheme().name);
@@ -117,7 +109,7 @@ namespace Tests
 		public void TutorialWalksToTheBuyButtonOncePerSave()
 		{
 			string data = Play.NewDataDir();
-			Host host = StartWith(data, "Save_Stat_TotalCurrency", 100);
+			Host host = Play.StartWith(data, ("Save_Stat_TotalCurrency", 100));
 			string shown = Play.Run(host, "wait 1", "click CharactersButton", "wait 0.5", "click CharacterMenuBack", "wait 0.5", "show");
 			Assert.Contains("TutorialHint: Enough coins for a character: open the characters", shown);
 

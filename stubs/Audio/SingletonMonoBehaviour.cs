@@ -16,7 +16,7 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBe
 		}
 	}
 
-	protected virtual void Awake()
+	void Awake()
 	{
 		if (instance == null)
 			instance = this as T;

@@ -22,9 +22,9 @@ namespace DG.Tweening {
 			return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 		}
 
-		public static int DOKill(this Component target)
+		public static void DOKill(this Component target)
 		{
-			return DOTween.Each(target, t => t.Kill());
+			DOTween.Each(target, t => t.Kill());
 		}
 	}
 

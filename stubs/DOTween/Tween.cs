@@ -7,11 +7,8 @@ using UnityEngine;
 namespace DG.Tweening {
 	public enum Ease
 	{
-		Unset,
 		Linear,
-		InQuad,
 		OutQuad,
-		InOutQuad,
 		INTERNAL_Custom
 	}
 
@@ -199,17 +196,13 @@ namespace DG.Tweening {
 			tweens.RemoveAll(t => t.killed);
 		}
 
-		internal static int Each(object targetOrId, Action<Tween> action)
+		internal static void Each(object targetOrId, Action<Tween> action)
 		{
-			int n = 0;
 			foreach (Tween t in tweens.ToArray())
 			{
-				if (t.killed || !t.Matches(targetOrId))
-					continue;
-				action(t);
-				n++;
+				if (!t.killed && t.Matches(targetOrId))
+					action(t);
 			}
-			return n;
 		}
 
 		internal static float EaseValue(Ease ease, AnimationCurve curve, float t)
@@ -220,33 +213,29 @@ namespace DG.Tweening {
 					return curve != null ? curve.Evaluate(t) : t;
 				case Ease.Linear:
 					return t;
-				case Ease.InQuad:
-					return t * t;
-				case Ease.InOutQuad:
-					return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
 				default:
 					return t * (2f - t);
 			}
 		}
 
-		public static int Restart(object targetOrId, bool includeDelay = true)
+		public static void Restart(object targetOrId, bool includeDelay = true)
 		{
-			return Each(targetOrId, t => t.Restart(includeDelay, false));
+			Each(targetOrId, t => t.Restart(includeDelay, false));
 		}
 
-		public static int PlayBackwards(object targetOrId)
+		public static void PlayBackwards(object targetOrId)
 		{
-			return Each(targetOrId, t => t.PlayDirection(true));
+			Each(targetOrId, t => t.PlayDirection(true));
 		}
 
-		public static int Pause(object targetOrId)
+		public static void Pause(object targetOrId)
 		{
-			return Each(targetOrId, t => t.playing = false);
+			Each(targetOrId, t => t.playing = false);
 		}
 
-		public static int Rewind(object targetOrId)
+		public static void Rewind(object targetOrId)
 		{
-			return Each(targetOrId, t => t.Rewind());
+			Each(targetOrId, t => t.Rewind());
 		}
 	}
 }

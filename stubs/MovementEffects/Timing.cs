@@ -41,19 +41,14 @@ namespace MovementEffects {
 			Step(r);
 		}
 
-		public static int KillCoroutines(string tag)
+		public static void KillCoroutines(string tag)
 		{
-			int n = 0;
 			foreach (Routine r in routines)
 			{
-				if (!r.done && r.tag == tag)
-				{
+				if (r.tag == tag)
 					r.done = true;
-					n++;
-				}
 			}
 			routines.RemoveAll(r => r.done);
-			return n;
 		}
 
 		public static float WaitForSeconds(float waitTime)

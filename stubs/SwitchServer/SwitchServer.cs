@@ -59,12 +59,6 @@ public static class SwitchServer
 				return;
 			}
 			HttpListenerResponse response = context.Response;
-			if (context.Request.HttpMethod != "POST")
-			{
-				response.StatusCode = 405;
-				response.Close();
-				continue;
-			}
 			using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
 			{
 				string form = reader.ReadToEnd();

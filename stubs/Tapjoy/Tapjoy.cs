@@ -16,21 +16,14 @@ namespace TapjoyUnity.Internal {
 }
 
 namespace TapjoyUnity.Internal.UnityCompat {
+	// Keeps the scene's name, which the recorded events show.
 	public class SceneCompat
 	{
-		public readonly UnityEngine.SceneManagement.Scene scene;
-		public readonly bool isValid;
-		public readonly int buildIndex;
 		public readonly string name;
-		public readonly string path;
 
 		public SceneCompat(UnityEngine.SceneManagement.Scene scene, bool isValid, int buildIndex, string name, string path)
 		{
-			this.scene = scene;
-			this.isValid = isValid;
-			this.buildIndex = buildIndex;
 			this.name = name;
-			this.path = path;
 		}
 	}
 
@@ -44,7 +37,7 @@ namespace TapjoyUnity.Internal.UnityCompat {
 		// Scene events received, e.g. "loaded Main 0", "activeChanged  -> Main", "unloaded Main".
 		public static readonly List<string> Events = new List<string>();
 
-		// How many of the four scene delegates have been handed over.
+		// How many of the four delegates (sceneCount, GetActiveScene, GetSceneAt, ToJson) have been handed over.
 		public static int RegisteredCount
 		{
 			get { return (sceneCount != null ? 1 : 0) + (GetActiveScene != null ? 1 : 0) + (GetSceneAt != null ? 1 : 0) + (ToJson != null ? 1 : 0); }
@@ -52,17 +45,17 @@ namespace TapjoyUnity.Internal.UnityCompat {
 
 		public static void OnActiveSceneChanged(SceneCompat oldScene, SceneCompat newScene)
 		{
-			Events.Add("activeChanged " + oldScene?.name + " -> " + newScene?.name);
+			Events.Add("activeChanged " + oldScene.name + " -> " + newScene.name);
 		}
 
 		public static void OnSceneLoaded(SceneCompat scene, int mode)
 		{
-			Events.Add("loaded " + scene?.name + " " + mode);
+			Events.Add("loaded " + scene.name + " " + mode);
 		}
 
 		public static void OnSceneUnloaded(SceneCompat scene)
 		{
-			Events.Add("unloaded " + scene?.name);
+			Events.Add("unloaded " + scene.name);
 		}
 	}
 }

@@ -12,13 +12,12 @@ namespace UnityEngine {
 		[NonSerialized] internal GameObject go;
 
 		public GameObject gameObject { get { return go; } }
-		public Transform transform { get { return go?.transform; } }
+		public Transform transform { get { return go.transform; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component
@@ -33,7 +32,7 @@ namespace UnityEngine {
 				if (isEnabled == value)
 					return;
 				isEnabled = value;
-				if (this is MonoBehaviour mb && go != null && mb.awoken && go.activeInHierarchy && mb)
+				if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy && mb)
 				{
 					if (value && !mb.enabledActive)
 						mb.Enable();
@@ -43,7 +42,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
+		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -52,12 +51,16 @@ namespace UnityEngine {
 		[NonSerialized] internal bool started;
 		[NonSerialized] internal bool enabledActive;
 
-		internal void EnsureAwake()
+		// Awake the first time, then OnEnable when enabled on an active object.
+		internal void Wake()
 		{
-			if (awoken)
-				return;
-			awoken = true;
-			Messages.Send(this, "Awake");
+			if (!awoken)
+			{
+				awoken = true;
+				Messages.Send(this, "Awake");
+			}
+			if (enabled && !enabledActive && go.activeInHierarchy && this)
+				Enable();
 		}
 
 		internal void Enable()
@@ -92,11 +95,9 @@ namespace UnityEngine {
 
 		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, routine, null); }
 		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, null, routine); }
-		public void StopAllCoroutines() { Scheduler.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time); }
 		public void CancelInvoke(string methodName) { Scheduler.CancelInvokes(this, methodName); }
-		public void CancelInvoke() { Scheduler.CancelInvokes(this, null); }
 	}
 
 	public class ScriptableObject : Object
@@ -146,9 +147,7 @@ namespace UnityEngine {
 				return;
 			try
 			{
-				object result = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
-				if (result is IEnumerator routine && target is MonoBehaviour mb)
-					Scheduler.Start(mb, routine);
+				m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
 			}
 			catch (Exception e)
 			{

@@ -56,7 +56,7 @@ namespace UnityEngine {
 
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset()
+		public void Reset()
 		{
 		}
 	}

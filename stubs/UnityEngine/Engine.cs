@@ -191,32 +191,30 @@ namespace UnityEngine {
 
 	public static class Time
 	{
-		internal static double timeD;
-		static double unscaled;
-		static float delta, unscaledDelta, scale = 1f, fixedDelta = 0.02f;
+		internal static double timeD, unscaledTimeD;
+		const float fixedDelta = 0.02f;
+		static float delta, unscaledDelta, scale = 1f;
 		internal static bool inFixedStep;
 
 		public static float time { get { return (float)timeD; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDelta : delta; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
-		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
+		public static float fixedDeltaTime { get { return fixedDelta; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
-		internal static double unscaledTimeD { get { return unscaled; } }
 
 		internal static void BeginFrame(float step)
 		{
 			unscaledDelta = step;
 			delta = step * scale;
 			timeD += delta;
-			unscaled += step;
+			unscaledTimeD += step;
 		}
 
 		internal static void Clear()
 		{
-			timeD = unscaled = 0;
+			timeD = unscaledTimeD = 0;
 			delta = unscaledDelta = 0f;
 			scale = 1f;
-			fixedDelta = 0.02f;
 			inFixedStep = false;
 		}
 	}

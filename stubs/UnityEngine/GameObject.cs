@@ -13,10 +13,6 @@ namespace UnityEngine {
 		[NonSerialized] internal bool prefab;
 		[NonSerialized] Transform tr;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -66,11 +62,7 @@ namespace UnityEngine {
 				if (destroyed || !activeInHierarchy)
 					return;
 				if (c is MonoBehaviour mb && mb)
-				{
-					mb.EnsureAwake();
-					if (mb.enabled && !mb.enabledActive && activeInHierarchy && mb)
-						mb.Enable();
-				}
+					mb.Wake();
 			}
 			foreach (Transform child in tr.children.ToArray())
 			{
@@ -99,7 +91,7 @@ namespace UnityEngine {
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component AddComponent(Type componentType)
+		internal Component AddComponent(Type componentType)
 		{
 			if (typeof(Transform).IsAssignableFrom(componentType))
 			{
@@ -123,16 +115,12 @@ namespace UnityEngine {
 			{
 				Engine.behaviours.Add(mb);
 				if (activeInHierarchy)
-				{
-					mb.EnsureAwake();
-					if (mb.enabled && !mb.enabledActive && activeInHierarchy && mb)
-						mb.Enable();
-				}
+					mb.Wake();
 			}
 			return c;
 		}
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in components)
 			{
@@ -163,9 +151,9 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T GetComponentInChildren<T>()
 		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
+			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
 		}
 

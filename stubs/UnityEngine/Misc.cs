@@ -21,13 +21,13 @@ namespace UnityEngine {
 		[NonSerialized] double playedAt = double.NegativeInfinity;
 
 		// Unity's default for a new system, in seconds.
-		public float duration { get; set; } = 5f;
+		public float duration { get; } = 5f;
 		public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
 		public bool isPlaying { get { return Time.timeD < playedAt + duration; } }
 
 		public void Play()
 		{
-			foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
+			foreach (ParticleSystem ps in gameObject.GetComponentsInChildren<ParticleSystem>(true))
 				ps.playedAt = Time.timeD;
 		}
 	}
@@ -53,8 +53,6 @@ namespace UnityEngine {
 		public bool mute { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		// How many times Play was called.
-		public int playCount { get; private set; }
 
 		// The play position in seconds.
 		public float time
@@ -73,7 +71,6 @@ namespace UnityEngine {
 		// From the position last set, else from the start.
 		public void Play()
 		{
-			playCount++;
 			playing = true;
 			if (!seek)
 				startTime = 0f;
@@ -84,7 +81,6 @@ namespace UnityEngine {
 
 	public sealed class CanvasGroup : Behaviour
 	{
-		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 	}

@@ -15,10 +15,10 @@ namespace UnityEngine {
 
 		public string name
 		{
-			get { return this is Component c && c.go != null ? c.go.name : objectName; }
+			get { return this is Component c ? c.go.name : objectName; }
 			set
 			{
-				if (this is Component c && c.go != null)
+				if (this is Component c)
 					c.go.name = value;
 				else
 					objectName = value;
@@ -63,30 +63,29 @@ namespace UnityEngine {
 		{
 		}
 
+		// Every caller instantiates a GameObject.
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			T copy = Cloner.Clone(original, null, false);
-			if (copy is GameObject || copy is Component)
-			{
-				Transform from = Cloner.TransformOf(original), to = Cloner.TransformOf(copy);
-				to.localPosition = from.position;
-				to.localRotation = from.rotation;
-			}
-			return Cloner.Activate(copy);
+			var source = original as GameObject;
+			GameObject copy = Cloner.Clone(source);
+			copy.transform.localPosition = source.transform.position;
+			copy.transform.localRotation = source.transform.rotation;
+			return Cloner.Activate<T>(copy);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
-			return Cloner.Activate(Cloner.Clone(original, parent, false));
+			GameObject copy = Cloner.Clone(original as GameObject);
+			copy.transform.Attach(parent, false);
+			return Cloner.Activate<T>(copy);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			T copy = Cloner.Clone(original, null, false);
-			Transform to = Cloner.TransformOf(copy);
-			to.localPosition = position;
-			to.localRotation = rotation;
-			return Cloner.Activate(copy);
+			GameObject copy = Cloner.Clone(original as GameObject);
+			copy.transform.localPosition = position;
+			copy.transform.localRotation = rotation;
+			return Cloner.Activate<T>(copy);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -102,8 +101,6 @@ namespace UnityEngine {
 			{
 				if (!go || !go.activeInHierarchy)
 					continue;
-				if (go is T g)
-					found.Add(g);
 				foreach (Component c in go.components)
 				{
 					if (c is T t)
@@ -122,29 +119,15 @@ namespace UnityEngine {
 				if (go.activeInHierarchy)
 					go.Deactivate();
 				DestroyTree(go);
-				Transform p = go.transform.parentTransform;
-				if (p != null)
-					p.children.Remove(go.transform);
+				go.transform.parentTransform?.children.Remove(go.transform);
 				go.transform.parentTransform = null;
 			}
-			else if (obj is Component c)
-			{
-				if (c is Transform)
-					return;
-				if (c is MonoBehaviour mb)
-				{
-					if (mb.enabledActive)
-						mb.Disable();
-					if (mb.awoken)
-						Messages.Send(mb, "OnDestroy");
-					mb.Forget();
-				}
-				c.destroyed = true;
-				if (c.go != null)
-					c.go.components.Remove(c);
-			}
 			else
-				obj.destroyed = true;
+			{
+				var c = (Component)obj;
+				End(c);
+				c.go.components.Remove(c);
+			}
 		}
 
 		static void DestroyTree(GameObject go)
@@ -152,17 +135,23 @@ namespace UnityEngine {
 			foreach (Transform child in go.transform.children.ToArray())
 				DestroyTree(child.gameObject);
 			foreach (Component c in go.components.ToArray())
-			{
-				if (c is MonoBehaviour mb)
-				{
-					if (mb.awoken)
-						Messages.Send(mb, "OnDestroy");
-					mb.Forget();
-				}
-				c.destroyed = true;
-			}
+				End(c);
 			go.destroyed = true;
 			Engine.objects.Remove(go);
+		}
+
+		// OnDisable if still enabled, OnDestroy if it was awoken; its coroutines and timers stop.
+		static void End(Component c)
+		{
+			if (c is MonoBehaviour mb)
+			{
+				if (mb.enabledActive)
+					mb.Disable();
+				if (mb.awoken)
+					Messages.Send(mb, "OnDestroy");
+				mb.Forget();
+			}
+			c.destroyed = true;
 		}
 	}
 
@@ -176,23 +165,10 @@ namespace UnityEngine {
 		static readonly Assembly stubs = typeof(Object).Assembly;
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Transform TransformOf(Object o)
+		internal static GameObject Clone(GameObject root)
 		{
-			return o is GameObject g ? g.transform : ((Component)o).transform;
-		}
-
-		internal static T Clone<T>(T original, Transform parent, bool worldStays) where T : Object
-		{
-			if (ReferenceEquals(original, null))
+			if (ReferenceEquals(root, null))
 				throw new ArgumentException("The Object you want to instantiate is null.");
-			if (!(original is GameObject) && !(original is Component))
-			{
-				Object copy = (Object)Create(original.GetType());
-				CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-				copy.name = original.name + "(Clone)";
-				return (T)copy;
-			}
-			GameObject root = original is GameObject g ? g : ((Component)(Object)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject rootCopy = Build(root, map, pairs);
@@ -205,9 +181,7 @@ namespace UnityEngine {
 				if (p.Value is MonoBehaviour mb)
 					Engine.behaviours.Add(mb);
 			}
-			if (parent != null)
-				rootCopy.transform.Attach(parent, worldStays);
-			return (T)map[original];
+			return rootCopy;
 		}
 
 		static GameObject Build(GameObject o, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
@@ -236,12 +210,11 @@ namespace UnityEngine {
 		}
 
 		// Awake and OnEnable run on the copy when it is active.
-		internal static T Activate<T>(T copy) where T : Object
+		internal static T Activate<T>(GameObject copy) where T : Object
 		{
-			GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-			if (go != null && go.activeInHierarchy)
-				go.Activate();
-			return copy;
+			if (copy.activeInHierarchy)
+				copy.Activate();
+			return (T)(Object)copy;
 		}
 
 		// Through the parameterless constructor (or one taking only optional or params arguments) so field initializers run.
@@ -326,14 +299,6 @@ namespace UnityEngine {
 				foreach (object e in (IList)v)
 					nl.Add(Copy(e, map));
 				return nl;
-			}
-			if (v is IDictionary d && t.GetConstructor(Type.EmptyTypes) != null)
-			{
-				var nd = (IDictionary)Activator.CreateInstance(t);
-				map[v] = nd;
-				foreach (DictionaryEntry e in d)
-					nd[e.Key] = Copy(e.Value, map);
-				return nd;
 			}
 			if (!ByValue(t))
 				return v;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics: Rigidbody (MovePosition moves it; velocity, forces and settings are kept,
 // nothing is simulated), Collider/BoxCollider (a box of size and center in the transform's scale), and
-// contacts: every fixed step, enabled colliders on active objects whose world boxes overlap raise
+// contacts: every fixed step, colliders on active objects whose world boxes overlap raise
 // OnCollisionEnter(Collision) on both sides when one has a Rigidbody, or OnTriggerEnter(Collider) on both
 // when either is a trigger, once per new overlap.
 using System;
@@ -12,14 +12,8 @@ namespace UnityEngine {
 	{
 		None = 0,
 		FreezePositionX = 2,
-		FreezePositionY = 4,
 		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
@@ -44,7 +38,6 @@ namespace UnityEngine {
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 		public Vector3 center { get; set; }
@@ -59,7 +52,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -96,11 +89,9 @@ namespace UnityEngine {
 			points = new[] { new ContactPoint { m_point = point } };
 		}
 
-		public Collider collider { get { return other; } }
 		public GameObject gameObject { get { return other.gameObject; } }
 		// The body hit: its Rigidbody's transform when it has one.
 		public Transform transform { get { return other.attachedRigidbody != null ? other.attachedRigidbody.transform : other.transform; } }
-		public Rigidbody rigidbody { get { return other.attachedRigidbody; } }
 		public ContactPoint[] contacts { get { return points; } }
 	}
 
@@ -120,7 +111,7 @@ namespace UnityEngine {
 					continue;
 				foreach (Component c in go.components)
 				{
-					if (c is Collider col && col.enabled)
+					if (c is Collider col)
 					{
 						live.Add(col);
 						boxes.Add(col.bounds);
@@ -165,10 +156,32 @@ namespace UnityEngine {
 					Vector3 lo = new Vector3(Math.Max(ba.min.x, bb.min.x), Math.Max(ba.min.y, bb.min.y), Math.Max(ba.min.z, bb.min.z));
 					Vector3 hi = new Vector3(Math.Min(ba.max.x, bb.max.x), Math.Min(ba.max.y, bb.max.y), Math.Min(ba.max.z, bb.max.z));
 					Vector3 point = (lo + hi) * 0.5f;
+					Separate(a, b, ba, bb, hi - lo);
 					SendAll(a, "OnCollisionEnter", new Collision(b, point));
 					SendAll(b, "OnCollisionEnter", new Collision(a, point));
 				}
 			}
+		}
+
+		// As the solver does, a moving body that runs into another collider is pushed back out along
+		// the axis it went in least, to rest against it (a hair inside, so the two stay in contact).
+		static void Separate(Collider a, Collider b, Bounds ba, Bounds bb, Vector3 depth)
+		{
+			bool movesA = a.attachedRigidbody != null && !a.attachedRigidbody.isKinematic;
+			bool movesB = b.attachedRigidbody != null && !b.attachedRigidbody.isKinematic;
+			if (movesA == movesB)
+				return;
+			Transform body = (movesA ? a : b).attachedRigidbody.transform;
+			Vector3 away = movesA ? ba.center - bb.center : bb.center - ba.center;
+			const float rest = 0.001f;
+			Vector3 push = Vector3.zero;
+			if (depth.y <= depth.x && depth.y <= depth.z)
+				push.y = Math.Sign(away.y) * Math.Max(0, depth.y - rest);
+			else if (depth.x <= depth.z)
+				push.x = Math.Sign(away.x) * Math.Max(0, depth.x - rest);
+			else
+				push.z = Math.Sign(away.z) * Math.Max(0, depth.z - rest);
+			body.position = body.position + push;
 		}
 
 		// Strictly overlapping boxes; boxes that only touch do not meet.

@@ -13,26 +13,15 @@ namespace UnityEngine {
 
 		public bool enabled { get; set; } = true;
 
-		public Material sharedMaterial
-		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
-			set { sharedMaterials = new[] { value }; }
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_materials.Clone(); }
-			set
-			{
-				m_materials = value == null ? new Material[0] : (Material[])value.Clone();
-				instanced = false;
-			}
-		}
-
+		// A material given here is the renderer's own, not copied again.
 		public Material material
 		{
 			get { return materials.Length > 0 ? materials[0] : null; }
-			set { materials = new[] { value }; }
+			set
+			{
+				m_materials = new[] { value };
+				instanced = true;
+			}
 		}
 
 		public Material[] materials
@@ -49,11 +38,6 @@ namespace UnityEngine {
 					instanced = true;
 				}
 				return (Material[])m_materials.Clone();
-			}
-			set
-			{
-				m_materials = value == null ? new Material[0] : (Material[])value.Clone();
-				instanced = true;
 			}
 		}
 
@@ -78,7 +62,6 @@ namespace UnityEngine {
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-		public Sprite sprite { get; set; }
 	}
 
 	public sealed class TrailRenderer : Renderer
@@ -122,7 +105,6 @@ namespace UnityEngine {
 
 	public sealed class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public sealed class Sprite : Object
@@ -131,7 +113,7 @@ namespace UnityEngine {
 
 	public sealed class Camera : Behaviour
 	{
-		public float fieldOfView { get; set; } = 60f;
+		public float fieldOfView { get; } = 60f;
 
 		public static Camera main
 		{

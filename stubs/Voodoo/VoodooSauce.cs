@@ -39,20 +39,21 @@ public static class VoodooSauce
 	public static void RequestGdprApplicability(Action<bool> callback)
 	{
 		Calls.Add("RequestGdprApplicability");
-		callback?.Invoke(GdprApplies);
+		callback(GdprApplies);
 	}
 
 	public static void ShowGDPRSettings(Action onSettingsClosed)
 	{
 		Calls.Add("ShowGDPRSettings");
 		Debug.Log("VoodooSauce: privacy settings shown");
+		// MainMenuPrivacyButton hands over an Action it never sets.
 		onSettingsClosed?.Invoke();
 	}
 
 	public static void ShowCrossPromo(Action<AssetModel> onSuccess, Action onFailure)
 	{
 		Calls.Add("ShowCrossPromo");
-		onFailure?.Invoke();
+		onFailure();
 	}
 
 	public static void HideCrossPromo()

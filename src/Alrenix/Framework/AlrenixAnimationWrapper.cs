@@ -64,18 +64,13 @@ namespace Alrenix.Framework
 		public List<GameObject> lerpChilds = new List<GameObject>();
 
 		/// <summary>
-		/// A copy with its own events and lists, for another target.
+		/// A copy with its own events, for another target (the lists are only read, so shared).
 		/// </summary>
 		public AlrenixAnimationWrapper Copy()
 		{
 			AlrenixAnimationWrapper copy = (AlrenixAnimationWrapper)MemberwiseClone();
 			copy.OnStarted = new UnityEvent();
 			copy.OnFinished = new UnityEvent();
-			copy.lerpChildTexts = new List<Text>(lerpChildTexts);
-			copy.lerpChildImages = new List<Image>(lerpChildImages);
-			copy.lerpChildRawImages = new List<RawImage>(lerpChildRawImages);
-			copy.lerpChildMaterials = new List<Material>(lerpChildMaterials);
-			copy.lerpChilds = new List<GameObject>(lerpChilds);
 			return copy;
 		}
 	}

@@ -21,27 +21,27 @@ namespace Alrenix.Framework
 
 		public override void DoAnimate()
 		{
-			Play(animationWrapper, false, animationWrapper.delay);
+			Play(false, animationWrapper.delay);
 		}
 
 		public override void DoAnimateBackwards()
 		{
-			Play(animationWrapper, true, animationWrapper.delay);
+			Play(true, animationWrapper.delay);
 		}
 
 		public override void DoAnimateWithoutDelay()
 		{
-			Play(animationWrapper, false, 0f);
+			Play(false, 0f);
 		}
 
 		public override void DoAnimateBackwardsWithoutDelay()
 		{
-			Play(animationWrapper, true, 0f);
+			Play(true, 0f);
 		}
 
 		public override void DoAnimateBackwardsWithNewDelay(float delay)
 		{
-			Play(animationWrapper, true, delay);
+			Play(true, delay);
 		}
 
 		/// <summary>
@@ -49,15 +49,12 @@ namespace Alrenix.Framework
 		/// </summary>
 		public float TotalDuration(bool withDelay)
 		{
-			if (animationWrapper == null)
-				return 0f;
 			return animationWrapper.duration + (withDelay ? animationWrapper.delay : 0f);
 		}
 
 		public void FinishAnimation(AlrenixAnimationWrapper wrapper, bool isBackwards)
 		{
-			if (wrapper != null && wrapper.OnFinished != null)
-				wrapper.OnFinished.Invoke();
+			wrapper.OnFinished.Invoke();
 		}
 
 		public void StopAnimation()
@@ -76,8 +73,7 @@ namespace Alrenix.Framework
 		/// </summary>
 		public void ResetAnimation(AlrenixAnimationWrapper wrapper)
 		{
-			Prepare(wrapper);
-			Handler().SetupLerp(wrapper, false);
+			SetUp(wrapper, false);
 		}
 
 		/// <summary>
@@ -87,8 +83,7 @@ namespace Alrenix.Framework
 		public void Reset(bool backwards)
 		{
 			StopAnimation();
-			Prepare(animationWrapper);
-			Handler().SetupLerp(animationWrapper, backwards);
+			SetUp(animationWrapper, backwards);
 		}
 
 		void OnDisable()
@@ -96,28 +91,27 @@ namespace Alrenix.Framework
 			StopAnimation();
 		}
 
-		/// <summary>
-		/// Runs the wrapper (for AlrenixMultiAnimator, which plays several targets' wrappers).
-		/// </summary>
-		public void Play(AlrenixAnimationWrapper wrapper, bool backwards, float delay)
+		void Play(bool backwards, float delay)
 		{
 			StopAnimation();
-			Prepare(wrapper);
-			AlrenixAnimationHandler handler = Handler();
-			handler.SetupLerp(wrapper, backwards);
+			SetUp(animationWrapper, backwards);
 			if (delay > 0f)
-				running.Add(handler.StartCoroutine(StartAfter(wrapper, backwards, delay)));
+				running.Add(AlrenixAnimationHandler.Instance.StartCoroutine(StartAfter(backwards, delay)));
 			else
-				Begin(wrapper, backwards);
+				Begin(backwards);
 		}
 
-		IEnumerator StartAfter(AlrenixAnimationWrapper wrapper, bool backwards, float delay)
+		IEnumerator StartAfter(bool backwards, float delay)
 		{
 			yield return new WaitForSeconds(delay);
-			Begin(wrapper, backwards);
+			Begin(backwards);
 		}
 
-		void Prepare(AlrenixAnimationWrapper wrapper)
+		/// <summary>
+		/// Fills in the wrapper's targets from its object (this one by default) and puts it at its
+		/// first frame, or its last one when backwards.
+		/// </summary>
+		void SetUp(AlrenixAnimationWrapper wrapper, bool backwards)
 		{
 			if (wrapper.objectToLerp == null)
 				wrapper.objectToLerp = gameObject;
@@ -125,22 +119,14 @@ namespace Alrenix.Framework
 				wrapper.rectTransform = wrapper.objectToLerp.transform as RectTransform;
 			if (wrapper.text == null)
 				wrapper.text = wrapper.objectToLerp.GetComponent<Text>();
+			AlrenixAnimationHandler.Instance.SetupLerp(wrapper, backwards);
 		}
 
-		static AlrenixAnimationHandler Handler()
+		void Begin(bool backwards)
 		{
 			AlrenixAnimationHandler handler = AlrenixAnimationHandler.Instance;
-			if (handler == null)
-				handler = new GameObject("AlrenixAnimationHandler").AddComponent<AlrenixAnimationHandler>();
-			return handler;
-		}
-
-		void Begin(AlrenixAnimationWrapper wrapper, bool backwards)
-		{
-			AlrenixAnimationHandler handler = Handler();
-			if (wrapper.OnStarted != null)
-				wrapper.OnStarted.Invoke();
-			foreach (IEnumerator routine in Routines(handler, wrapper, backwards))
+			animationWrapper.OnStarted.Invoke();
+			foreach (IEnumerator routine in Routines(handler, animationWrapper, backwards))
 				running.Add(handler.StartCoroutine(routine));
 		}
 

@@ -69,15 +69,9 @@ namespace Alrenix.Framework
 			AlrenixAnimator player;
 			if (players.TryGetValue(target, out player) && player != null)
 				return player;
-			AlrenixAnimationHandler handler = AlrenixAnimationHandler.Instance;
-			if (handler == null)
-				handler = new GameObject("AlrenixAnimationHandler").AddComponent<AlrenixAnimationHandler>();
-			player = handler.gameObject.AddComponent<AlrenixAnimator>();
-			player.animationId = name;
+			player = AlrenixAnimationHandler.Instance.gameObject.AddComponent<AlrenixAnimator>();
 			player.animationWrapper = animation.Copy();
 			player.animationWrapper.objectToLerp = target;
-			player.animationWrapper.rectTransform = null;
-			player.animationWrapper.text = null;
 			players[target] = player;
 			return player;
 		}

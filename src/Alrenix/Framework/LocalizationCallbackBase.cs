@@ -4,14 +4,14 @@ using UnityEngine;
 namespace Alrenix.Framework
 {
 	/// <summary>
-	/// Gives CallBackReplace the text that replaces a parameter in a translation: by default the
-	/// current value of the stat named statName. Subclasses may give other text.
+	/// Gives CallBackReplace the text that replaces a parameter in a translation: the current
+	/// value of the stat named statName.
 	/// </summary>
 	public class LocalizationCallbackBase : MonoBehaviour
 	{
 		public string statName;
 
-		public virtual string GetReplacedStat()
+		public string GetReplacedStat()
 		{
 			return StatManager.Instance.GetStatValue(statName).GetValue<int>().ToString();
 		}

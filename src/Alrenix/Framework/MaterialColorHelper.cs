@@ -6,7 +6,7 @@ namespace Alrenix.Framework
 {
 	/// <summary>
 	/// Materials an animation may recolour without touching the shared asset, and colours by
-	/// property name (materialId; empty means the main colour).
+	/// property name (materialId).
 	/// </summary>
 	public static class MaterialColorHelper
 	{
@@ -23,8 +23,6 @@ namespace Alrenix.Framework
 			if (sharedMaterial == null)
 				return null;
 			GameObject target = forceGameObject != null ? forceGameObject : wrapper.objectToLerp;
-			if (target == null)
-				return new Material(sharedMaterial);
 			Dictionary<GameObject, Material> materials = temps.GetOrCreateValue(wrapper);
 			Material temp;
 			if (materials.TryGetValue(target, out temp) && temp != null)
@@ -50,20 +48,12 @@ namespace Alrenix.Framework
 
 		public static Color GetColor(Material material, string materialId)
 		{
-			if (material == null)
-				return Color.white;
-			if (string.IsNullOrEmpty(materialId))
-				return material.color;
-			return material.GetColor(materialId);
+			return material == null ? Color.white : material.GetColor(materialId);
 		}
 
 		public static void SetColor(Material material, Color color, string materialId)
 		{
-			if (material == null)
-				return;
-			if (string.IsNullOrEmpty(materialId))
-				material.color = color;
-			else
+			if (material != null)
 				material.SetColor(materialId, color);
 		}
 	}

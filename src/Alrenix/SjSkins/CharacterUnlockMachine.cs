@@ -48,7 +48,7 @@ namespace Alrenix.SjSkins {
 			holder.SetActive(false);
 			IsActive = false;
 
-			bool menuOpen = MainMenu.instance.isOpen || CharacterMenu.instance.IsOpen() || (CharacterSelect.instance != null && CharacterSelect.instance.isOn);
+			bool menuOpen = MainMenu.instance.isOpen || CharacterMenu.instance.IsOpen() || CharacterSelect.instance.isOn;
 			if (!menuOpen)
 				MainMenu.instance.Open();
 		}

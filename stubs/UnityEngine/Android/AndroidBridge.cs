@@ -125,7 +125,7 @@ namespace UnityEngine {
 
 	public class AndroidJavaObject
 	{
-		readonly string objectName;
+		private protected readonly string objectName;
 
 		internal AndroidJavaObject(string objectName)
 		{
@@ -167,16 +167,13 @@ namespace UnityEngine {
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		readonly string className;
-
 		public AndroidJavaClass(string className) : base(className)
 		{
-			this.className = className;
 		}
 
 		internal override object GetStaticField(string fieldName)
 		{
-			if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
+			if (objectName == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
 				return AndroidBridge.Activity;
 			return base.GetStaticField(fieldName);
 		}
@@ -185,19 +182,16 @@ namespace UnityEngine {
 	// Java calls reach the proxy's public method of the same name, as Unity invokes them.
 	public class AndroidJavaProxy
 	{
-		public readonly AndroidJavaClass javaInterface;
-
 		public AndroidJavaProxy(string javaInterface)
 		{
-			this.javaInterface = new AndroidJavaClass(javaInterface);
 		}
 
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args)
+		public void Invoke(string methodName, object[] args)
 		{
 			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public);
 			if (method == null)
 				throw new InvalidOperationException("No such proxy method: " + GetType().Name + "." + methodName);
-			return method.Invoke(this, args) as AndroidJavaObject;
+			method.Invoke(this, args);
 		}
 	}
 }

@@ -31,11 +31,7 @@ namespace UnityEngine.Events {
 
 		protected void Add(Delegate call) { listeners.Add(new Listener { target = call.Target, call = call }); }
 
-		protected void Remove(Delegate call) { listeners.RemoveAll(l => l.Bound().Equals(call)); }
-
-		public void RemoveAllListeners() { listeners.Clear(); }
-
-		// A listener added or removed while the event runs takes effect from the next Invoke.
+		// A listener added while the event runs is called from the next Invoke.
 		protected Delegate[] Snapshot() { return listeners.ConvertAll(l => l.Bound()).ToArray(); }
 	}
 
@@ -43,8 +39,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-
-		public void RemoveListener(UnityAction call) { Remove(call); }
 
 		public void Invoke()
 		{
@@ -57,8 +51,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -1,4 +1,5 @@
-// Stand-in for Unity's inspector and component attributes: markers the stand-in engine does not act on.
+// Stand-in for Unity's inspector and component attributes: markers. Instantiate copies [SerializeField] private
+// fields and AddComponent adds a [RequireComponent] type first; the others are not acted on.
 using System;
 
 namespace UnityEngine {
@@ -15,38 +16,33 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : Attribute
 	{
-		public readonly string tooltip;
-
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+		public TooltipAttribute(string tooltip)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type requiredComponent;
-
-		public RequireComponent(Type requiredComponent) { this.requiredComponent = requiredComponent; }
+		public RequireComponent(Type requiredComponent)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -25,7 +25,5 @@ namespace UnityEngine {
 			m_center = (lo + hi) * 0.5f;
 			m_extents = (hi - lo) * 0.5f;
 		}
-
-		public override string ToString() { return "Center: " + m_center + ", Extents: " + m_extents; }
 	}
 }

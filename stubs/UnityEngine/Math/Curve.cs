@@ -21,7 +21,7 @@ namespace UnityEngine {
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			m_keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+			m_keys = (Keyframe[])keys.Clone();
 			Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
 		}
 

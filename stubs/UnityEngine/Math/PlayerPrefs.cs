@@ -1,5 +1,7 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs: typed values by key, kept in memory and written to
-// playerprefs.json in Engine.DataDir at every change; read again after each Engine.Reset.
+// playerprefs.json in Engine.DataDir at every change; read again after each Engine.Reset. DataFile, the
+// file of values by key, serves PlayerPrefs and ES2 alike.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -8,95 +10,96 @@ using System.Text.Json;
 namespace UnityEngine {
 	public static class PlayerPrefs
 	{
-		const string FileName = "playerprefs.json";
-		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
-		static string s_loadedDir;
-		static bool s_loaded;
-
-		static PlayerPrefs()
-		{
-			Engine.OnReset += () => s_loaded = false;
-		}
+		// Each entry is [type, text]: "i" int, "f" float, "s" string.
+		static readonly DataFile<string[]> file = new DataFile<string[]>("playerprefs.json");
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 
 		public static int GetInt(string key, int defaultValue)
 		{
-			return Values().TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+			string text = Get(key, "i");
+			return text != null ? int.Parse(text, CultureInfo.InvariantCulture) : defaultValue;
 		}
 
 		public static float GetFloat(string key, float defaultValue)
 		{
-			return Values().TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+			string text = Get(key, "f");
+			return text != null ? float.Parse(text, CultureInfo.InvariantCulture) : defaultValue;
 		}
 
-		public static string GetString(string key)
-		{
-			return Values().TryGetValue(key, out object v) && v is string s ? s : "";
-		}
+		public static string GetString(string key) { return Get(key, "s") ?? ""; }
 
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
+		public static bool HasKey(string key) { return file.Values.ContainsKey(key); }
 
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+		public static void SetInt(string key, int value) { Set(key, "i", value.ToString(CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture)); }
+		public static void SetString(string key, string value) { Set(key, "s", value ?? ""); }
 
 		public static void DeleteAll()
 		{
-			Values().Clear();
-			Write();
+			file.Values.Clear();
+			file.Write();
 		}
 
-		static void Set(string key, object value)
+		// The key's text when its value has that type, else null.
+		static string Get(string key, string type)
 		{
-			Values()[key] = value;
-			Write();
+			return file.Values.TryGetValue(key, out string[] e) && e[0] == type ? e[1] : null;
 		}
 
-		static Dictionary<string, object> Values()
+		static void Set(string key, string type, string text)
 		{
-			string dir = Engine.DataDir;
-			if (s_loaded && dir == s_loadedDir)
-				return s_values;
-			s_loaded = true;
-			s_loadedDir = dir;
-			s_values.Clear();
-			string path = dir == null ? null : Path.Combine(dir, FileName);
-			if (path == null || !File.Exists(path))
-				return s_values;
-			// Each entry is [type, text]: "i" int, "f" float, "s" string.
-			var entries = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
-			foreach (var e in entries)
+			file.Values[key] = new[] { type, text };
+			file.Write();
+		}
+	}
+
+	// A JSON file of values by key in Engine.DataDir: read on first use after each Engine.Reset, written whole
+	// (keys in order) at every change; with no data folder the values live in memory only.
+	internal sealed class DataFile<T>
+	{
+		readonly string fileName;
+		readonly Dictionary<string, T> values = new Dictionary<string, T>();
+		bool loaded;
+
+		internal DataFile(string fileName)
+		{
+			this.fileName = fileName;
+			Engine.OnReset += () => loaded = false;
+		}
+
+		internal Dictionary<string, T> Values
+		{
+			get
 			{
-				string text = e.Value[1];
-				if (e.Value[0] == "i")
-					s_values[e.Key] = int.Parse(text, CultureInfo.InvariantCulture);
-				else if (e.Value[0] == "f")
-					s_values[e.Key] = float.Parse(text, CultureInfo.InvariantCulture);
-				else
-					s_values[e.Key] = text;
+				if (loaded)
+					return values;
+				loaded = true;
+				values.Clear();
+				string path = FilePath();
+				if (path != null && File.Exists(path))
+				{
+					foreach (var e in JsonSerializer.Deserialize<Dictionary<string, T>>(File.ReadAllText(path)))
+						values[e.Key] = e.Value;
+				}
+				return values;
 			}
-			return s_values;
 		}
 
-		static void Write()
+		internal void Write()
 		{
-			if (s_loadedDir == null)
+			string path = FilePath();
+			if (path == null)
 				return;
-			var entries = new SortedDictionary<string, string[]>(System.StringComparer.Ordinal);
-			foreach (var e in s_values)
-			{
-				if (e.Value is int i)
-					entries[e.Key] = new[] { "i", i.ToString(CultureInfo.InvariantCulture) };
-				else if (e.Value is float f)
-					entries[e.Key] = new[] { "f", f.ToString("R", CultureInfo.InvariantCulture) };
-				else
-					entries[e.Key] = new[] { "s", (string)e.Value };
-			}
-			Directory.CreateDirectory(s_loadedDir);
-			string path = Path.Combine(s_loadedDir, FileName);
-			File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(entries, new JsonSerializerOptions { WriteIndented = true }));
+			Directory.CreateDirectory(Engine.DataDir);
+			var sorted = new SortedDictionary<string, T>(values, StringComparer.Ordinal);
+			File.WriteAllText(path + ".tmp", JsonSerializer.Serialize(sorted, new JsonSerializerOptions { WriteIndented = true }));
 			File.Move(path + ".tmp", path, true);
+		}
+
+		string FilePath()
+		{
+			return string.IsNullOrEmpty(Engine.DataDir) ? null : Path.Combine(Engine.DataDir, fileName);
 		}
 	}
 }

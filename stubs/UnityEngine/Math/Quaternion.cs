@@ -66,6 +66,7 @@ namespace UnityEngine {
 		{
 			double d = radians * 180.0 / Math.PI % 360.0;
 			if (d < 0.0) d += 360.0;
+			// -0 becomes 0.
 			d += 0.0;
 			if (d >= 359.99995) d = 0.0;
 			return (float)d;
@@ -124,7 +125,5 @@ namespace UnityEngine {
 				v.y + q.w * ty + q.z * tx - q.x * tz,
 				v.z + q.w * tz + q.x * ty - q.y * tx);
 		}
-
-		public override string ToString() { return "(" + x.ToString("F5") + ", " + y.ToString("F5") + ", " + z.ToString("F5") + ", " + w.ToString("F5") + ")"; }
 	}
 }

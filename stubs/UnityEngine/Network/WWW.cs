@@ -12,9 +12,7 @@ namespace UnityEngine {
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public void AddField(string fieldName, int i) { fields.Add(new KeyValuePair<string, string>(fieldName, i.ToString())); }
 	}
 
 	public class WWW : CustomYieldInstruction
@@ -43,8 +41,6 @@ namespace UnityEngine {
 			}
 			request = client.PostAsync("http://" + target + uri.PathAndQuery, new FormUrlEncodedContent(form.fields));
 		}
-
-		public bool isDone { get { return finished || request.IsCompleted; } }
 
 		public string text
 		{

@@ -1,13 +1,13 @@
 // Stand-in for Unity's uGUI controls (UnityEngine.UI.Button, Toggle, Slider, ScrollRect,
-// GridLayoutGroup): a click on an interactable button raises onClick; a changed toggle or slider value
-// raises onValueChanged; a scroll view moves its content with drags and coasts on with decaying
-// velocity after one, as Unity's ScrollRect does.
+// GridLayoutGroup): a button keeps its onClick and interactable flag for the host's clicks; a changed
+// toggle raises onValueChanged and fades its graphic; a slider keeps its value; a scroll view moves its
+// content with drags and coasts on with decaying velocity after one, as Unity's ScrollRect does.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
-	public class Button : MonoBehaviour, IPointerClickHandler
+	public class Button : MonoBehaviour
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -19,12 +19,6 @@ namespace UnityEngine.UI {
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-		public void OnPointerClick(PointerEventData eventData)
-		{
-			if (isActiveAndEnabled && interactable)
-				onClick.Invoke();
-		}
 	}
 
 	public class Toggle : MonoBehaviour
@@ -56,29 +50,10 @@ namespace UnityEngine.UI {
 
 	public class Slider : MonoBehaviour
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
 		[SerializeField] float m_Value;
-		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
-
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		// Kept within the slider's range of 0 to 1.
-		public float value
-		{
-			get { return m_Value; }
-			set
-			{
-				float v = Mathf.Clamp01(value);
-				if (v == m_Value)
-					return;
-				m_Value = v;
-				onValueChanged.Invoke(v);
-			}
-		}
+		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 	}
 
 	public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler

@@ -5,7 +5,7 @@ using Alrenix.Framework.Utility;
 namespace Alrenix.Framework.Menu
 {
 	/// <summary>
-	/// Knows the menu screens (each registers in DoStart) and opens and closes them by type.
+	/// Knows the menu screens (each registers in DoStart) and finds them by type.
 	/// </summary>
 	public class MenuScreenManager : Singleton<MenuScreenManager>
 	{
@@ -23,7 +23,6 @@ namespace Alrenix.Framework.Menu
 		/// </summary>
 		public MenuScreenBase GetMenuScreen(Type type)
 		{
-			screens.RemoveAll(s => s == null);
 			MenuScreenBase screen = screens.Find(s => s.GetType() == type);
 			if (screen == null)
 			{
@@ -38,16 +37,6 @@ namespace Alrenix.Framework.Menu
 				}
 			}
 			return screen;
-		}
-
-		public void OpenMenuScreen(Type type)
-		{
-			GetMenuScreen(type).OpenMenu();
-		}
-
-		public void CloseMenuScreen(Type type)
-		{
-			GetMenuScreen(type).CloseMenu();
 		}
 	}
 }

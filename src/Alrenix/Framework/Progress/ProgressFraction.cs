@@ -5,21 +5,13 @@ namespace Alrenix.Framework.Progress
 	/// </summary>
 	public class ProgressFraction
 	{
-		public readonly int current;
-		public readonly int total;
+		readonly int current;
+		readonly int total;
 
 		public ProgressFraction(int current, int total)
 		{
 			this.current = current;
 			this.total = total;
-		}
-
-		/// <summary>
-		/// current / total, 0 when the total is 0.
-		/// </summary>
-		public float Fraction
-		{
-			get { return total > 0 ? (float)current / total : 0f; }
 		}
 
 		public override string ToString()

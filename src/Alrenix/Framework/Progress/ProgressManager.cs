@@ -17,8 +17,6 @@ namespace Alrenix.Framework.Progress
 
 		public void AddProgressItem(ProgressItem item)
 		{
-			if (items.Contains(item))
-				return;
 			int index = items.FindIndex(i => i.SortPriority > item.SortPriority);
 			items.Insert(index < 0 ? items.Count : index, item);
 		}

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Alrenix.Framework.Rewards
 {
 	/// <summary>
@@ -8,14 +6,8 @@ namespace Alrenix.Framework.Rewards
 	[System.Serializable]
 	public class Reward
 	{
-		[SerializeField]
 		public RewardType rewardType;
-		[SerializeField]
 		public int value;
-
-		public Reward()
-		{
-		}
 
 		public Reward(RewardType rewardType, int value)
 		{

@@ -5,7 +5,7 @@ namespace Alrenix.Framework.Saving
 {
 	/// <summary>
 	/// Key/value saves kept in PlayerPrefs (a file in the data folder), so they survive a restart.
-	/// Keys are stored as "Save_" + identifier; int, float, bool (as 0/1) and string values.
+	/// Keys are stored as "Save_" + identifier; int, float and bool (as 0/1) values.
 	/// After DeleteAndStopSaving, Save does nothing until the next engine reset (the next start).
 	/// </summary>
 	public static class SaveManager
@@ -29,8 +29,6 @@ namespace Alrenix.Framework.Saving
 		public static T Load<T>(string identifier)
 		{
 			string key = Prefix + identifier;
-			if (!PlayerPrefs.HasKey(key))
-				return default(T);
 			object value;
 			if (typeof(T) == typeof(int))
 				value = PlayerPrefs.GetInt(key, 0);
@@ -38,8 +36,6 @@ namespace Alrenix.Framework.Saving
 				value = PlayerPrefs.GetFloat(key, 0f);
 			else if (typeof(T) == typeof(bool))
 				value = PlayerPrefs.GetInt(key, 0) != 0;
-			else if (typeof(T) == typeof(string))
-				value = PlayerPrefs.GetString(key);
 			else
 				throw new NotSupportedException("SaveManager cannot load a " + typeof(T).Name);
 			return (T)value;
@@ -50,15 +46,12 @@ namespace Alrenix.Framework.Saving
 			if (stopSaving)
 				return;
 			string key = Prefix + identifier;
-			object boxed = value;
-			if (boxed is int i)
+			if (value is int i)
 				PlayerPrefs.SetInt(key, i);
-			else if (boxed is float f)
+			else if (value is float f)
 				PlayerPrefs.SetFloat(key, f);
-			else if (boxed is bool b)
+			else if (value is bool b)
 				PlayerPrefs.SetInt(key, b ? 1 : 0);
-			else if (boxed is string s)
-				PlayerPrefs.SetString(key, s);
 			else
 				throw new NotSupportedException("SaveManager cannot save a " + typeof(T).Name);
 		}

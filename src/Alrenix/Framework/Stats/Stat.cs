@@ -1,34 +1,23 @@
-using System;
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Saving;
-using UnityEngine;
 
 namespace Alrenix.Framework.Stats
 {
 	/// <summary>
 	/// A named, saved player statistic. It counts the game event named by eventName (its first
-	/// int arg, or 1); a bestRun stat keeps the best total of one run instead of the sum. Changes
-	/// made other than by that event (rewards, spending) notify updateEvent with the change.
+	/// int arg, or 1); a bestRun stat keeps the best total of one run (a run ends at OnDeath or
+	/// when the main menu opens) instead of the sum. Changes made other than by that event
+	/// (rewards, spending) notify updateEvent with the change.
 	/// </summary>
-	[Serializable]
 	public class Stat
 	{
-		public string name;
-		[Tooltip("Game event whose first int arg (or 1) is added to this stat.")]
-		public string eventName;
-		[Tooltip("Keep the best total of one run (a run ends at OnDeath or when the main menu opens) instead of the sum.")]
-		public bool bestRun;
-		[Tooltip("Event notified with the change when the stat changes other than through eventName.")]
-		public string updateEvent;
+		public readonly string name;
+		public readonly string eventName;
+		readonly bool bestRun;
+		readonly string updateEvent;
 
-		[NonSerialized]
-		public StatValue value = new StatValue();
-		[NonSerialized]
+		public readonly StatValue value = new StatValue();
 		int runValue;
-
-		public Stat()
-		{
-		}
 
 		public Stat(string name, string eventName = "", bool bestRun = false, string updateEvent = "")
 		{

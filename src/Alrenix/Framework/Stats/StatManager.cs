@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Alrenix.Framework.Events;
 using Alrenix.Framework.Utility;
@@ -10,15 +9,12 @@ namespace Alrenix.Framework.Stats
 	/// (coin pickups and "RewardTotalCurrency" rewards; a change other than a pickup, such as a
 	/// reward or spending, notifies "UpdateCurrency" with the change), TopScore (best endless run
 	/// score; a run ends at "OnDeath" or when the main menu opens), TotalScore, TotalJumps,
-	/// PerfectJumps and CharactersUnlocked. StatsData adds more. Every stat also takes rewards
-	/// notified as "Reward" + its name.
+	/// PerfectJumps and CharactersUnlocked. Every stat also takes rewards notified as "Reward" +
+	/// its name.
 	/// </summary>
 	public class StatManager : Singleton<StatManager>
 	{
-		public StatsData StatsData;
-
 		Dictionary<string, Stat> stats;
-		readonly List<KeyValuePair<string, EventHandler<GameEventArgs>>> subscriptions = new List<KeyValuePair<string, EventHandler<GameEventArgs>>>();
 
 		protected override void AwakeSingleton()
 		{
@@ -30,44 +26,33 @@ namespace Alrenix.Framework.Stats
 			if (stats != null)
 				return;
 			stats = new Dictionary<string, Stat>();
-			List<Stat> definitions = new List<Stat>
-			{
-				new Stat("TotalCurrency", "OnCurrencyPickup", false, "UpdateCurrency"),
-				new Stat("TopScore", "OnScoreIncrease", true),
-				new Stat("TotalScore", "OnScoreIncrease"),
-				new Stat("TotalJumps", "OnJump"),
-				new Stat("PerfectJumps", "OnPerfectJump"),
-				new Stat("CharactersUnlocked", "OnCharacterUnlock"),
-			};
-			if (StatsData != null)
-				definitions.AddRange(StatsData.Stats);
-			foreach (Stat definition in definitions)
-			{
-				Stat stat = new Stat(definition.name, definition.eventName, definition.bestRun, definition.updateEvent);
-				stat.Load();
-				stats[stat.name] = stat;
-			}
-			foreach (Stat stat in stats.Values)
-			{
-				Stat s = stat;
-				if (!string.IsNullOrEmpty(s.eventName))
-					Subscribe(s.eventName, (sender, args) => s.Count(Amount(args)));
-				Subscribe("Reward" + s.name, (sender, args) => s.Add(Amount(args)));
-			}
-			Subscribe("OnDeath", EndRun);
-			Subscribe("OnMenuOpened", EndRun);
+			Add(new Stat("TotalCurrency", "OnCurrencyPickup", false, "UpdateCurrency"));
+			Add(new Stat("TopScore", "OnScoreIncrease", true));
+			Add(new Stat("TotalScore", "OnScoreIncrease"));
+			Add(new Stat("TotalJumps", "OnJump"));
+			Add(new Stat("PerfectJumps", "OnPerfectJump"));
+			Add(new Stat("CharactersUnlocked", "OnCharacterUnlock"));
+			GameEventManager.Instance.Subscribe("OnDeath", EndRun);
+			GameEventManager.Instance.Subscribe("OnMenuOpened", EndRun);
+		}
+
+		/// <summary>
+		/// Loads the stat's saved value and subscribes it to its event and its rewards.
+		/// </summary>
+		Stat Add(Stat stat)
+		{
+			stat.Load();
+			stats[stat.name] = stat;
+			if (!string.IsNullOrEmpty(stat.eventName))
+				GameEventManager.Instance.Subscribe(stat.eventName, (sender, args) => stat.Count(Amount(args)));
+			GameEventManager.Instance.Subscribe("Reward" + stat.name, (sender, args) => stat.Add(Amount(args)));
+			return stat;
 		}
 
 		void EndRun(object sender, GameEventArgs args)
 		{
 			foreach (Stat stat in stats.Values)
 				stat.EndRun();
-		}
-
-		void Subscribe(string eventName, EventHandler<GameEventArgs> handler)
-		{
-			GameEventManager.Instance.Subscribe(eventName, handler);
-			subscriptions.Add(new KeyValuePair<string, EventHandler<GameEventArgs>>(eventName, handler));
 		}
 
 		static int Amount(GameEventArgs args)
@@ -83,28 +68,12 @@ namespace Alrenix.Framework.Stats
 		{
 			Init();
 			Stat stat;
-			if (!stats.TryGetValue(statName, out stat))
-			{
-				stat = new Stat(statName);
-				stat.Load();
-				stats[statName] = stat;
-				Stat s = stat;
-				Subscribe("Reward" + s.name, (sender, args) => s.Add(Amount(args)));
-			}
-			return stat;
+			return stats.TryGetValue(statName, out stat) ? stat : Add(new Stat(statName));
 		}
 
 		public StatValue GetStatValue(string statName)
 		{
 			return GetStatFromName(statName).value;
-		}
-
-		void OnDestroy()
-		{
-			if (!GameEventManager.InstanceExists())
-				return;
-			foreach (var subscription in subscriptions)
-				GameEventManager.Instance.Unsubscribe(subscription.Key, subscription.Value);
 		}
 	}
 }

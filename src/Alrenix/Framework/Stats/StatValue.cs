@@ -1,10 +1,7 @@
-using System;
-using System.Globalization;
-
 namespace Alrenix.Framework.Stats
 {
 	/// <summary>
-	/// A stat's current whole-number value, read as the type the caller asks for.
+	/// A stat's current whole-number value.
 	/// </summary>
 	public class StatValue
 	{
@@ -12,7 +9,7 @@ namespace Alrenix.Framework.Stats
 
 		public T GetValue<T>()
 		{
-			return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+			return (T)(object)value;
 		}
 
 		internal void SetValue(int newValue)

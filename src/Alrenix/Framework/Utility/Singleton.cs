@@ -25,7 +25,7 @@ namespace Alrenix.Framework.Utility
 			return Instance != null;
 		}
 
-		protected virtual void Awake()
+		void Awake()
 		{
 			instance = this as T;
 			AwakeSingleton();

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Alrenix.Module.Challenge {
 	/// <summary>
 	/// A named condition a challenge can refer to: the game event it watches and what that event
@@ -8,11 +6,8 @@ namespace Alrenix.Module.Challenge {
 	[System.Serializable]
 	public class ChallengeCondition
 	{
-		[SerializeField]
 		public string conditionName;
-		[SerializeField]
 		public string eventName;
-		[SerializeField]
 		public ChallengeConditionType conditionType;
 
 		public string GetConditionName() { return conditionName; }

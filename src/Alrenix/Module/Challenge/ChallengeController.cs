@@ -21,9 +21,9 @@ namespace Alrenix.Module.Challenge {
 			// A controller from an earlier start leaves its handlers in the static registry; they
 			// are dropped before this one's are bound.
 			ChallengeEventFactory<ChallengeController>.DeleteAll();
-			ChallengeEventFactory<ChallengeController>.CreateEvent(RunEndEvent, new ControllerEventHandler((c, a) => c.OnRunEnd()), this);
-			ChallengeEventFactory<ChallengeController>.CreateEvent(ChallengeEvents.onChallengeCompleteEvent, new ControllerEventHandler((c, a) => c.OnChallengeCompleted()), this);
-			ChallengeEventFactory<ChallengeController>.CreateEvent(ChallengeEvents.onCompletionCheckEvent, new ControllerEventHandler((c, a) => c.OnCompletionChecked(a)), this);
+			ChallengeEventFactory<ChallengeController>.CreateEvent(RunEndEvent, new Handler<ChallengeController>((c, a) => c.OnRunEnd()), this);
+			ChallengeEventFactory<ChallengeController>.CreateEvent(ChallengeEvents.onChallengeCompleteEvent, new Handler<ChallengeController>((c, a) => c.OnChallengeCompleted()), this);
+			ChallengeEventFactory<ChallengeController>.CreateEvent(ChallengeEvents.onCompletionCheckEvent, new Handler<ChallengeController>((c, a) => c.OnCompletionChecked(a)), this);
 			ChallengeEventFactory<ChallengeController>.RegisterAll();
 
 			SetModel(model);
@@ -67,10 +67,7 @@ namespace Alrenix.Module.Challenge {
 		public void SetViewsAllChallengesComplete()
 		{
 			foreach (ChallengeView view in views)
-			{
-				if (view)
-					view.SetAllChallengesComplete(currentModel.GetText());
-			}
+				view.SetAllChallengesComplete(currentModel.GetText());
 		}
 
 		void GoTo(int index, int iteration, int progress)
@@ -96,16 +93,19 @@ namespace Alrenix.Module.Challenge {
 				return;
 
 			ChallengeData data = running.GetChallengeData();
-			ChallengeEventFactory<ChallengeModel>.CreateEvent(data.GetEventName(), new ObjectiveEventHandler(), running);
+			// The objective's event adds its first int argument to the progress, 1 when it has none.
+			ChallengeEventFactory<ChallengeModel>.CreateEvent(data.GetEventName(),
+				new Handler<ChallengeModel>((m, a) => m.UpdateProgress(a.GetArg(0) is int amount ? amount : 1)), running);
 
 			ChallengeCondition condition = Singleton<ChallengeManager>.Instance.challengeSettings.GetChallengeCondition(data.GetCondition());
 			if (condition != null)
 			{
-				if (condition.GetConditionType() == ChallengeConditionType.Success)
+				ChallengeConditionType type = condition.GetConditionType();
+				if (type == ChallengeConditionType.Success)
 					running.SetDefaultConditionValue(false);
-				else if (condition.GetConditionType() == ChallengeConditionType.StartProgress)
+				else if (type == ChallengeConditionType.StartProgress)
 					running.SetDefaultProgressAllowed(false);
-				ChallengeEventFactory<ChallengeModel>.CreateEvent(condition.GetEventName(), new ConditionEventHandler(condition.GetConditionType()), running);
+				ChallengeEventFactory<ChallengeModel>.CreateEvent(condition.GetEventName(), new Handler<ChallengeModel>((m, a) => ApplyCondition(m, type)), running);
 			}
 
 			ChallengeEventFactory<ChallengeModel>.RegisterAll();
@@ -155,76 +155,48 @@ namespace Alrenix.Module.Challenge {
 		}
 
 		/// <summary>
-		/// Adds the event's first int argument (1 when it has none) to the model's progress.
+		/// What a condition's event does to the run it happens in.
 		/// </summary>
-		class ObjectiveEventHandler : IChallengeEventHandler<ChallengeModel>
+		static void ApplyCondition(ChallengeModel model, ChallengeConditionType type)
 		{
-			ChallengeModel model;
-
-			public void CreateEvent(ChallengeModel receiver)
+			switch (type)
 			{
-				model = receiver;
-			}
-
-			public void ExecuteEvent(object sender, GameEventArgs args)
-			{
-				model.UpdateProgress(args.GetArg(0) is int amount ? amount : 1);
+				case ChallengeConditionType.Failure:
+					model.SetConditionReached(false);
+					break;
+				case ChallengeConditionType.Success:
+					model.SetConditionReached(true);
+					break;
+				case ChallengeConditionType.StopProgress:
+					model.ToggleProgressAllowed(false);
+					break;
+				case ChallengeConditionType.StartProgress:
+					model.ToggleProgressAllowed(true);
+					break;
 			}
 		}
 
-		class ConditionEventHandler : IChallengeEventHandler<ChallengeModel>
+		/// <summary>
+		/// Runs its action on the receiver it is bound to.
+		/// </summary>
+		class Handler<T> : IChallengeEventHandler<T>
 		{
-			ChallengeConditionType type;
-			ChallengeModel model;
+			System.Action<T, GameEventArgs> action;
+			T receiver;
 
-			public ConditionEventHandler(ChallengeConditionType type)
-			{
-				this.type = type;
-			}
-
-			public void CreateEvent(ChallengeModel receiver)
-			{
-				model = receiver;
-			}
-
-			public void ExecuteEvent(object sender, GameEventArgs args)
-			{
-				switch (type)
-				{
-					case ChallengeConditionType.Failure:
-						model.SetConditionReached(false);
-						break;
-					case ChallengeConditionType.Success:
-						model.SetConditionReached(true);
-						break;
-					case ChallengeConditionType.StopProgress:
-						model.ToggleProgressAllowed(false);
-						break;
-					case ChallengeConditionType.StartProgress:
-						model.ToggleProgressAllowed(true);
-						break;
-				}
-			}
-		}
-
-		class ControllerEventHandler : IChallengeEventHandler<ChallengeController>
-		{
-			System.Action<ChallengeController, GameEventArgs> action;
-			ChallengeController controller;
-
-			public ControllerEventHandler(System.Action<ChallengeController, GameEventArgs> action)
+			public Handler(System.Action<T, GameEventArgs> action)
 			{
 				this.action = action;
 			}
 
-			public void CreateEvent(ChallengeController receiver)
+			public void CreateEvent(T receiver)
 			{
-				controller = receiver;
+				this.receiver = receiver;
 			}
 
 			public void ExecuteEvent(object sender, GameEventArgs args)
 			{
-				action(controller, args);
+				action(receiver, args);
 			}
 		}
 	}

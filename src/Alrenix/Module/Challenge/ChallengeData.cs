@@ -74,7 +74,7 @@ namespace Alrenix.Module.Challenge {
 		public string GetFilteredChallengeText(int valueX, int valueY, int valueZ)
 		{
 			string text = challengeText;
-			if (Singleton<ChallengeManager>.InstanceExists() && Singleton<ChallengeManager>.Instance.useLocalization)
+			if (Singleton<ChallengeManager>.Instance.useLocalization)
 				text = LocalizationManager.GetTermTranslation(text);
 			return text.Replace("{X}", valueX.ToString()).Replace("{Y}", valueY.ToString()).Replace("{Z}", valueZ.ToString());
 		}

@@ -277,8 +277,8 @@ namespace Alrenix.Module.Challenge
 					new GameEventArgs(challengeIndex, challengeIteration, dynamicValue, primaryProgressValue, challengeNumber));
 			}
 
-			// Per-run state goes back to the defaults, whatever the outcome; progress cleared by a
-			// failed run no longer counts as reached.
+			// Per-run state goes back to the defaults, whatever the outcome.
+			// Progress cleared by a failed run no longer counts as reached.
 			if (primaryProgressValue == 0)
 				primaryTargetReached = false;
 			secondaryProgressValue = 0;

@@ -19,22 +19,12 @@ namespace Alrenix.Module.Challenge {
 			GameEventManager.Instance.Subscribe(ChallengeEvents.onProgressChangedEvent, OnProgressChanged);
 		}
 
-		void OnDestroy()
-		{
-			if (GameEventManager.InstanceExists())
-			{
-				GameEventManager.Instance.Unsubscribe(ChallengeEvents.onChallengeCreatedEvent, OnChallengeCreated);
-				GameEventManager.Instance.Unsubscribe(ChallengeEvents.onProgressChangedEvent, OnProgressChanged);
-			}
-		}
-
 		/// <summary>
 		/// Args: index, iteration, dynamic value, progress, number, text.
 		/// </summary>
 		void OnChallengeCreated(object sender, GameEventArgs args)
 		{
-			if (challengeText)
-				challengeText.text = (string)args.GetArg(5);
+			challengeText.text = (string)args.GetArg(5);
 		}
 
 		/// <summary>
@@ -45,20 +35,15 @@ namespace Alrenix.Module.Challenge {
 		{
 			int progress = Mathf.Max(0, (int)args.GetArg(0));
 			int target = (int)args.GetArg(1);
-			if (progressText)
-				progressText.text = progress + "/" + target;
-			if (progressFill)
-				progressFill.fillAmount = target > 0 ? Mathf.Clamp01((float)progress / target) : 0f;
+			progressText.text = progress + "/" + target;
+			progressFill.fillAmount = target > 0 ? Mathf.Clamp01((float)progress / target) : 0f;
 		}
 
 		public void SetAllChallengesComplete(string text)
 		{
-			if (challengeText)
-				challengeText.text = text;
-			if (progressText)
-				progressText.text = string.Empty;
-			if (progressFill)
-				progressFill.fillAmount = 1f;
+			challengeText.text = text;
+			progressText.text = string.Empty;
+			progressFill.fillAmount = 1f;
 		}
 	}
 }

@@ -31,11 +31,8 @@ namespace Alrenix.Module.Challenge {
 		{
 			foreach (Graphic graphic in graphics)
 			{
-				if (graphic != null)
-				{
-					color.a = graphic.color.a;
-					graphic.color = color;
-				}
+				color.a = graphic.color.a;
+				graphic.color = color;
 			}
 		}
 	}

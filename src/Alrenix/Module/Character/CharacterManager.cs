@@ -102,8 +102,7 @@ namespace Alrenix.Module.Character {
 
 			CharacterItem c = candidates[Random.Range(0, candidates.Count)];
 			Unlock(c, notify);
-			if (CharacterUnlockMachine.Instance != null)
-				CharacterUnlockMachine.Instance.Play(candidates, c);
+			CharacterUnlockMachine.Instance.Play(candidates, c);
 			return c;
 		}
 

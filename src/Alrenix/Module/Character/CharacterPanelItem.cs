@@ -24,8 +24,7 @@ namespace Alrenix.Module.Character {
 		public void Init()
 		{
 			gameObject.name = charName;
-			if (nameText != null)
-				nameText.text = unlockValue > 0 ? charName + " " + unlockValue : charName;
+			nameText.text = unlockValue > 0 ? charName + " " + unlockValue : charName;
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace Alrenix.Module.Revive {
 			HighScore = PlayerPrefs.GetInt("PPHighScore", 0);
 			CurrentChallengeValue = 0;
 			CurrentChallengeRequired = 0;
-			if (GameManager.instance.challengesEnabled && ChallengeManager.InstanceExists())
+			if (GameManager.instance.challengesEnabled)
 			{
 				ChallengeModel challenge = ChallengeManager.Instance.GetCurrentChallenge() as ChallengeModel;
 				if (challenge != null)

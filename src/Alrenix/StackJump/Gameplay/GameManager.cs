@@ -78,20 +78,16 @@ namespace Alrenix.StackJump.Gameplay {
 
 		bool OtherMenuOpen()
 		{
-			return (CharacterMenu.instance && CharacterMenu.instance.IsOpen())
-				|| (CharacterSelect.instance && CharacterSelect.instance.isOn)
-				|| (LevelSelectMenu.instance && LevelSelectMenu.instance.content.gameObject.activeSelf && LevelSelectMenu.instance.canvasGroup.blocksRaycasts);
+			return CharacterMenu.instance.IsOpen() || CharacterSelect.instance.isOn
+				|| (LevelSelectMenu.instance.content.gameObject.activeSelf && LevelSelectMenu.instance.canvasGroup.blocksRaycasts);
 		}
 
 		void StartEndless()
 		{
 			gameMode = LevelSettings.GameMode.Endless;
-			if (LevelingManager.Instance)
-			{
-				LevelingManager.Instance.IsStillAlive = true;
-				if (LevelingManager.Instance.IsLevelingActive)
-					LevelingManager.Instance.StartLeveling();
-			}
+			LevelingManager.Instance.IsStillAlive = true;
+			if (LevelingManager.Instance.IsLevelingActive)
+				LevelingManager.Instance.StartLeveling();
 			MainMenu.instance.Close();
 			Camera.main.GetComponent<CameraFollow>().StartAnimationFromCurrentPosition("toGameplay");
 			StartRun();
@@ -107,7 +103,7 @@ namespace Alrenix.StackJump.Gameplay {
 			if (startLevelNumber == 0)
 				startLevelNumber = levelNumber;
 			levelNumber = startLevelNumber;
-			if (isEndless() && LevelingManager.Instance && LevelingManager.Instance.IsLevelingActive)
+			if (isEndless() && LevelingManager.Instance.IsLevelingActive)
 				levelNumber = Mathf.Max(startLevelNumber, LevelingManager.Instance.GetAmountOfStacks());
 
 			UpdateTimeScale(!isEndless());
@@ -115,8 +111,7 @@ namespace Alrenix.StackJump.Gameplay {
 			ChunksManager.instance.StartGame();
 			Player.Instance.StartGame();
 			gameStarted = true;
-			if (SplitTestManager.Instance)
-				SplitTestManager.Instance.OnGameStarted();
+			SplitTestManager.Instance.OnGameStarted();
 		}
 
 		/// <summary>
@@ -160,8 +155,7 @@ namespace Alrenix.StackJump.Gameplay {
 			Player.Instance.RunFinished();
 			if (isEndless())
 			{
-				if (LevelingManager.Instance)
-					LevelingManager.Instance.CompleteLevel();
+				LevelingManager.Instance.CompleteLevel();
 			}
 			else
 			{

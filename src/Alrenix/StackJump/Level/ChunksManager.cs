@@ -120,9 +120,9 @@ namespace Alrenix.StackJump.Level
 
         void Update()
         {
-            // Rendering and the game clock both stop while the run is waiting before or after a
-            // revive, so those pauses add nothing to gameTime.
-            if(!GameManager.instance.gameStarted ||  Player.Instance.IsWaitingBeforeRevive() || Player.Instance.IsWaitingAfterRevive())
+            // Rendering and the game clock both stop while the game is paused or the run is waiting
+            // before or after a revive, so those pauses add nothing to gameTime.
+            if(!GameManager.instance.gameStarted || Time.timeScale == 0 || Player.Instance.IsWaitingBeforeRevive() || Player.Instance.IsWaitingAfterRevive())
             {
                 return;
             }

@@ -10,7 +10,8 @@ namespace Alrenix.StackJump.UI {
 	/// <summary>
 	/// The character grid menu: a random tile, then one tile per character in rows of
 	/// rowLayout.constraintCount with alternating row colours. The selection itself is
-	/// CharacterSelect's (saved under the same keys); CharacterThemeMenu adds the theme grid.
+	/// CharacterSelect's (saved under the same keys). CharacterThemeMenu, built on it, sets
+	/// instance, hooks the back button and adds the theme grid.
 	/// </summary>
 	public class CharacterMenu : MonoBehaviour
 	{
@@ -29,17 +30,6 @@ namespace Alrenix.StackJump.UI {
 		public CharacterThemeMenuTile randomCharacterTile;
 
 		bool isOpen;
-
-		void Awake()
-		{
-			instance = this;
-			GameEventManager.Instance.Subscribe(BackButton.OnBackButton, OnAndroidBackButton);
-		}
-
-		void Start()
-		{
-			Init();
-		}
 
 		/// <summary>
 		/// Starts closed; the grids are built when the menu opens.
@@ -141,10 +131,8 @@ namespace Alrenix.StackJump.UI {
 				tileObj.transform.localScale = Vector3.one;
 
 				CharacterThemeMenuTile tile = tileObj.GetComponent<CharacterThemeMenuTile>();
-				if (tile.BG)
-					tile.BG.color = col;
-				if (tile.RowBG)
-					tile.RowBG.color = alternateRowColors[alternateColorIndex % alternateRowColors.Length];
+				tile.BG.color = col;
+				tile.RowBG.color = alternateRowColors[alternateColorIndex % alternateRowColors.Length];
 
 				CharacterManager.UnlockStatus status = CharacterManager.Instance.UnlockData[c.ID];
 				if (status.CharacterUnlocked || debugUnlock)
@@ -199,7 +187,7 @@ namespace Alrenix.StackJump.UI {
 		/// A null character is the random tile. A locked character shows its requirement popup;
 		/// pressing the character already selected closes the menu.
 		/// </summary>
-		public void PressCharacter(CharacterItem c)
+		void PressCharacter(CharacterItem c)
 		{
 			CharacterSelect select = CharacterSelect.instance;
 			if (c != null && !CharacterManager.Instance.UnlockData[c.ID].CharacterUnlocked && !debugUnlock)

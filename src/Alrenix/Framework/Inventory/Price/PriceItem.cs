@@ -17,18 +17,9 @@ namespace Alrenix.Framework.Inventory.Price
 
 		public List<NamedPrice> prices = new List<NamedPrice>();
 
-		/// <summary>
-		/// An unknown name logs an error and costs 0.
-		/// </summary>
 		public int GetPrice(string priceName)
 		{
-			foreach (NamedPrice namedPrice in prices)
-			{
-				if (namedPrice.name == priceName)
-					return namedPrice.price;
-			}
-			Debug.LogError("PriceItem " + name + " has no price named " + priceName);
-			return 0;
+			return prices.Find(p => p.name == priceName).price;
 		}
 	}
 }
