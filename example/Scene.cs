@@ -21,8 +21,8 @@ namespace Example
 	/// <summary>
 	/// The one scene, built in code as Unity would load it: every object is made inactive, its
 	/// fields are set, and then the roots are switched on in order, so Awake and OnEnable see a
-	/// finished scene. Prefabs are inactive templates; assets are plain ScriptableObjects with a
-	/// blank placeholder wherever the game shows art.
+	/// finished scene. Prefabs are assets kept out of the scene (Engine.MarkPrefab); the other
+	/// assets are plain ScriptableObjects, with a blank placeholder wherever the game shows art.
 	/// </summary>
 	public partial class Scene
 	{
@@ -35,8 +35,8 @@ namespace Example
 
 		public void Build()
 		{
-			// Roots wake and start in this order: the menus pick the character before the theme
-			// builder places it, and the camera starts last, behind the player.
+			// Objects wake and start in the order they are built: the menus pick the character
+			// before the theme builder places it, and the camera starts last, behind the player.
 			BuildAssets();
 			BuildSystems();
 			BuildMenus();
