@@ -122,10 +122,15 @@ namespace Example
 				h.OnPointerClick(data);
 		}
 
+		/// <summary>
+		/// A press, a move by DX and a release on the named object (no click).
+		/// </summary>
 		static void Drag(string name, float dx)
 		{
 			GameObject target = Active<Transform>(name).gameObject;
 			PointerEventData data = new PointerEventData();
+			foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
+				h.OnPointerDown(data);
 			foreach (IBeginDragHandler h in target.GetComponents<IBeginDragHandler>())
 				h.OnBeginDrag(data);
 			data.delta = new Vector2(dx, 0);
@@ -134,6 +139,8 @@ namespace Example
 				h.OnDrag(data);
 			foreach (IEndDragHandler h in target.GetComponents<IEndDragHandler>())
 				h.OnEndDrag(data);
+			foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>())
+				h.OnPointerUp(data);
 		}
 
 		static void Show(TextWriter output)

@@ -63,7 +63,8 @@ namespace Example
 			CharacterSelect.scroll = scrollBar.AddComponent<CharacterSelectScroll>();
 			CharacterSelect.scroll.SnapPoints = new List<float>();
 
-			// The panel stays active while the carousel is closed: it builds the models at start.
+			// The panel builds the models at start; after that it is on only while the carousel
+			// is open (see BuildUnlocks), so each opening reloads it on the selected character.
 			CharacterSelectPanel panel = Child(Canvas, "CharacterPanel").AddComponent<CharacterSelectPanel>();
 			CharacterSelect.panel = panel;
 			panel.menuCharacter = CharacterSelect;

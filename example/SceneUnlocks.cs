@@ -1,4 +1,5 @@
 using Alrenix.Framework;
+using Alrenix.Framework.Events;
 using Alrenix.SjSkins;
 using Alrenix.StackJump.Themes;
 using Alrenix.StackJump.Tutorial;
@@ -29,8 +30,11 @@ namespace Example
 
 			// The carousel, where characters are bought, opens in place of the main menu and hands
 			// back to it.
-			Button carousel = ButtonTo(menu, "CharacterSelectButton", () => { MainMenu.Close(); CharacterSelect.OpenMenu(); });
+			// Its panel is switched on with it and off whenever the main menu opens.
+			GameObject panel = CharacterSelect.panel.gameObject;
+			Button carousel = ButtonTo(menu, "CharacterSelectButton", () => { MainMenu.Close(); panel.SetActive(true); CharacterSelect.OpenMenu(); });
 			CharacterSelect.transform.Find("CharacterSelectBack").GetComponent<Button>().onClick.AddListener(MainMenu.Open);
+			GameEventManager.Instance.Subscribe("OnMenuOpened", (sender, args) => panel.SetActive(false));
 			CharacterSelect.gameObject.AddComponent<CanvasGroup>();
 
 			// The random switch is swiped (drag RandomSwitch 50 turns it on, -50 off).

@@ -177,6 +177,7 @@ namespace Tests
 			Play.Jump(host, 0.2f);
 			string shown = Play.Run(host, "wait 4", "show");
 			Assert.Contains("CurrencyCounter: 31", shown);
+			Assert.Contains("CoinsText: You have 31 coins", shown);
 			Assert.Contains("CurrencyReward: +20", shown);
 			Assert.Contains("play CurrencyReward", AudioController.Log);
 		}

@@ -115,7 +115,8 @@ namespace Tests
 		public void SwitchColourFollowsATap()
 		{
 			Host host = Play.Start(Play.NewDataDir());
-			Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1");
+			// A swipe first: the tap after it still counts.
+			Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1", "drag RandomSwitch -50", "wait 0.5");
 			Switch random = CharacterSelect.instance.SelectRandomCharacterSwitch;
 			bool was = random.isOn;
 			Play.Run(host, "click RandomSwitch", "wait 0.3");

@@ -25,6 +25,10 @@ namespace Tests
 			Assert.Equal("BallModel(Clone)", Player.Instance.gameObject.name);
 			Assert.False(CharacterSelect.instance.SelectRandomCharacter);
 
+			// The carousel opens on the character chosen in the grid and keeps it.
+			Play.Run(host, "click CharactersButton", "wait 0.5", "click Cube", "wait 0.5", "click CharacterMenuBack", "wait 1", "click CharacterSelectButton", "wait 1", "click CharacterSelectBack", "wait 1");
+			Assert.Equal("CubeModel(Clone)", Player.Instance.gameObject.name);
+
 			// In the grid: the random tile turns random on again, also after a restart.
 			Play.Run(host, "click CharactersButton", "wait 0.5", "click RandomCharacter", "wait 0.5");
 			Assert.True(CharacterSelect.instance.SelectRandomCharacter);

@@ -1,6 +1,7 @@
 // Stand-in for I2 Localization (I2.Loc): LocalizationManager looks terms up in a table the host fills
 // (a term without a translation stands for itself); Localize writes its term's translation to the Text on its
-// GameObject, after letting that GameObject's components edit it through OnModifyLocalization (MainTranslation).
+// GameObject each time it is enabled and when its term is set, after letting that GameObject's components edit
+// it through OnModifyLocalization (MainTranslation).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +24,7 @@ namespace I2.Loc {
 
 		public string Term;
 
-		void Start()
+		void OnEnable()
 		{
 			if (!string.IsNullOrEmpty(Term))
 				OnLocalize();
