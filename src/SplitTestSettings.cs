@@ -8,30 +8,30 @@ using UnityEngine;
 /// </summary>
 public class SplitTestSettings : ScriptableObject
 {
-	[System.Serializable]
-	public class SplitTest
-	{
-		public string name;
-		public List<string> options = new List<string>();
-		public int setGroup;
+    [System.Serializable]
+    public class SplitTest
+    {
+        public string name;
+        public List<string> options = new List<string>();
+        public int setGroup;
 
-		/// <summary>
-		/// The options that form test groups: every option after the control one.
-		/// </summary>
-		public List<string> GetEventOptions()
-		{
-			return options.Count > 1 ? options.GetRange(1, options.Count - 1) : new List<string>();
-		}
-	}
+        /// <summary>
+        /// The options that form test groups: every option after the control one.
+        /// </summary>
+        public List<string> GetEventOptions()
+        {
+            return options.Count > 1 ? options.GetRange(1, options.Count - 1) : new List<string>();
+        }
+    }
 
-	public List<SplitTest> splitTests = new List<SplitTest>();
-	public List<SplitTest> finishedSplitTests = new List<SplitTest>();
+    public List<SplitTest> splitTests = new List<SplitTest>();
+    public List<SplitTest> finishedSplitTests = new List<SplitTest>();
 
-	/// <summary>
-	/// The running test with that name, or null.
-	/// </summary>
-	public SplitTest GetSplitTestByName(string testName)
-	{
-		return splitTests.Find(t => t.name == testName);
-	}
+    /// <summary>
+    /// The running test with that name, or null.
+    /// </summary>
+    public SplitTest GetSplitTestByName(string testName)
+    {
+        return splitTests.Find(t => t.name == testName);
+    }
 }

@@ -4,21 +4,21 @@ using UnityEngine;
 
 public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
-	static T instance;
+    static T instance;
 
-	public static T Instance
-	{
-		get
-		{
-			if (instance == null)
-				instance = FindObjectOfType<T>();
-			return instance;
-		}
-	}
+    public static T Instance
+    {
+        get
+        {
+            if (instance == null)
+                instance = FindObjectOfType<T>();
+            return instance;
+        }
+    }
 
-	void Awake()
-	{
-		if (instance == null)
-			instance = this as T;
-	}
+    void Awake()
+    {
+        if (instance == null)
+            instance = this as T;
+    }
 }

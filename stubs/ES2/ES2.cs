@@ -6,23 +6,23 @@ using UnityEngine;
 
 public static class ES2
 {
-	static readonly DataFile<JsonElement> file = new DataFile<JsonElement>("es2.json");
+    static readonly DataFile<JsonElement> file = new DataFile<JsonElement>("es2.json");
 
-	public static bool Exists(string identifier)
-	{
-		return file.Values.ContainsKey(identifier);
-	}
+    public static bool Exists(string identifier)
+    {
+        return file.Values.ContainsKey(identifier);
+    }
 
-	public static T Load<T>(string identifier)
-	{
-		if (!file.Values.TryGetValue(identifier, out JsonElement e))
-			throw new KeyNotFoundException("ES2: no data saved under " + identifier);
-		return e.Deserialize<T>();
-	}
+    public static T Load<T>(string identifier)
+    {
+        if (!file.Values.TryGetValue(identifier, out JsonElement e))
+            throw new KeyNotFoundException("ES2: no data saved under " + identifier);
+        return e.Deserialize<T>();
+    }
 
-	public static void Save<T>(T param, string identifier)
-	{
-		file.Values[identifier] = JsonSerializer.SerializeToElement(param);
-		file.Write();
-	}
+    public static void Save<T>(T param, string identifier)
+    {
+        file.Values[identifier] = JsonSerializer.SerializeToElement(param);
+        file.Write();
+    }
 }

@@ -6,50 +6,51 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace I2.Loc {
-	public static class LocalizationManager
-	{
-		public static readonly Dictionary<string, string> Terms = new Dictionary<string, string>();
+namespace I2.Loc
+{
+    public static class LocalizationManager
+    {
+        public static readonly Dictionary<string, string> Terms = new Dictionary<string, string>();
 
-		public static string GetTermTranslation(string Term)
-		{
-			return Term != null && Terms.TryGetValue(Term, out string s) ? s : Term;
-		}
-	}
+        public static string GetTermTranslation(string Term)
+        {
+            return Term != null && Terms.TryGetValue(Term, out string s) ? s : Term;
+        }
+    }
 
-	public class Localize : MonoBehaviour
-	{
-		// The translation being applied; OnModifyLocalization handlers may rewrite it.
-		public static string MainTranslation;
+    public class Localize : MonoBehaviour
+    {
+        // The translation being applied; OnModifyLocalization handlers may rewrite it.
+        public static string MainTranslation;
 
-		public string Term;
+        public string Term;
 
-		void OnEnable()
-		{
-			if (!string.IsNullOrEmpty(Term))
-				OnLocalize();
-		}
+        void OnEnable()
+        {
+            if (!string.IsNullOrEmpty(Term))
+                OnLocalize();
+        }
 
-		public void SetTerm(string primary)
-		{
-			Term = primary;
-			OnLocalize();
-		}
+        public void SetTerm(string primary)
+        {
+            Term = primary;
+            OnLocalize();
+        }
 
-		public string GetMainTargetsText()
-		{
-			Text text = GetComponent<Text>();
-			return text != null ? text.text : "";
-		}
+        public string GetMainTargetsText()
+        {
+            Text text = GetComponent<Text>();
+            return text != null ? text.text : "";
+        }
 
-		void OnLocalize()
-		{
-			MainTranslation = LocalizationManager.GetTermTranslation(Term);
-			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-				Messages.Send(mb, "OnModifyLocalization");
-			Text text = GetComponent<Text>();
-			if (text != null)
-				text.text = MainTranslation;
-		}
-	}
+        void OnLocalize()
+        {
+            MainTranslation = LocalizationManager.GetTermTranslation(Term);
+            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+                Messages.Send(mb, "OnModifyLocalization");
+            Text text = GetComponent<Text>();
+            if (text != null)
+                text.text = MainTranslation;
+        }
+    }
 }

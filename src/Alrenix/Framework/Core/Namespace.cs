@@ -1,2 +1,4 @@
 // Namespace only: src imports it and uses none of its types.
-namespace Alrenix.Framework.Core { }
+namespace Alrenix.Framework.Core
+{
+}

@@ -1,9 +1,9 @@
 namespace Alrenix.Framework.Rewards
 {
-	[System.Flags]
-	public enum TypeFlags
-	{
-		None = 0,
-		AllowRanges = 1
-	}
+    [System.Flags]
+    public enum TypeFlags
+    {
+        None = 0,
+        AllowRanges = 1
+    }
 }

@@ -1,8 +1,8 @@
 namespace Alrenix.Framework.Saving
 {
-	public enum SaveObjectType
-	{
-		Integer,
-		Float
-	}
+    public enum SaveObjectType
+    {
+        Integer,
+        Float
+    }
 }

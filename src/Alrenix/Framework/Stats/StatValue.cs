@@ -1,20 +1,20 @@
 namespace Alrenix.Framework.Stats
 {
-	/// <summary>
-	/// A stat's current whole-number value.
-	/// </summary>
-	public class StatValue
-	{
-		int value;
+    /// <summary>
+    /// A stat's current whole-number value.
+    /// </summary>
+    public class StatValue
+    {
+        int value;
 
-		public T GetValue<T>()
-		{
-			return (T)(object)value;
-		}
+        public T GetValue<T>()
+        {
+            return (T)(object)value;
+        }
 
-		internal void SetValue(int newValue)
-		{
-			value = newValue;
-		}
-	}
+        internal void SetValue(int newValue)
+        {
+            value = newValue;
+        }
+    }
 }

@@ -2,10 +2,10 @@ using UnityEngine;
 
 namespace Alrenix.Framework.Stats
 {
-	/// <summary>
-	/// Stat definitions asset; CharacterSettings holds one and nothing reads it.
-	/// </summary>
-	public class StatsData : ScriptableObject
-	{
-	}
+    /// <summary>
+    /// Stat definitions asset; CharacterSettings holds one and nothing reads it.
+    /// </summary>
+    public class StatsData : ScriptableObject
+    {
+    }
 }

@@ -1,2 +1,4 @@
 // Namespace only: src imports it and uses none of its types.
-namespace Alrenix.Module.Store { }
+namespace Alrenix.Module.Store
+{
+}
