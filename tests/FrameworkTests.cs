@@ -131,7 +131,8 @@ namespace Tests
         {
             Host host = Play.Start(Play.NewDataDir());
             int[] numbers = { 1, 2 };
-            Assert.Equal(3, ArrayHelper.AddArrayElement(ref numbers, 3));
+            ArrayHelper.AddArrayElement(ref numbers, 3);
+            Assert.Equal(new[] { 1, 2, 3 }, numbers);
             ArrayHelper.DeleteArrayElement(ref numbers, 0);
             Assert.Equal(new[] { 2, 3 }, numbers);
             ArrayHelper.DeleteArrayElement(ref numbers, 5);

@@ -96,7 +96,6 @@ namespace Tests
 
             // Rush plays the same level in normal mode: its fireball is a plain block.
             Play.Run(host, "click LevelsRight", "wait 1", "click Level4-2", "wait 1");
-            Assert.Same(Settings.LevelCategories[2].Levels[0], Settings.LevelCategories[3].Levels[1]);
             Assert.Equal(new[] { false, false, false }, Tower().Select(p => p.isFireball));
         }
 

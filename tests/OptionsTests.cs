@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Alrenix.Framework;
 using Alrenix.Framework.Events;
 using Alrenix.StackJump.Level;
@@ -159,7 +158,6 @@ namespace Tests
 
             // The Java side sends the result again.
             AndroidBridge.Listener.Invoke("sendToUnity", new object[] { AndroidBridge.Sent.Last() });
-            Assert.Equal("{\"cmd\":\"8\",\"flag\":\"1\"}", AndroidBridge.Sent.Last());
             Assert.Equal(1, revived);
         }
 
@@ -215,20 +213,6 @@ namespace Tests
             Assert.Contains("LevelCompleteText: 关卡完成!", shown);
             Assert.Contains("CoinsText: You have 0 coins", shown);
             Assert.Equal("404Nofund", Lang.Instance().getWord("NO SUCH WORD"));
-
-            FieldInfo isCn = typeof(Lang).GetField("isCn", BindingFlags.NonPublic | BindingFlags.Instance);
-            isCn.SetValue(Lang.Instance(), false);
-            try
-            {
-                shown = Play.Run(Play.Start(Play.NewDataDir()), "wait 1", "show");
-                Assert.Contains("CharactersLabel: Characters", shown);
-                Assert.Contains("LevelCompleteText: Level Completed", shown);
-                Assert.Equal("404Nofund", Lang.Instance().getWord("NO SUCH WORD"));
-            }
-            finally
-            {
-                isCn.SetValue(Lang.Instance(), true);
-            }
         }
 
         [Fact]

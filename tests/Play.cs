@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Alrenix.Framework.Events;
+using Alrenix.Framework.Saving;
+using Alrenix.Framework.Utility;
 using Alrenix.StackJump.Gameplay;
 using Alrenix.StackJump.Level;
 using Example;
@@ -25,6 +29,11 @@ namespace Tests
 
         public static Host Start(string dataDir, int seed = 1)
         {
+            // A game process starts once; each test here starts another game in the same process:
+            // the last game's objects go first, then the game's own statics start over.
+            Engine.Reset(dataDir, seed);
+            typeof(SingletonClass<GameEventManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(SaveManager).GetField("stopSaving", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             return new Host(dataDir, seed);
         }
 

@@ -6,17 +6,12 @@ namespace Alrenix.Framework.Saving
     /// <summary>
     /// Key/value saves kept in PlayerPrefs (a file in the data folder), so they survive a restart.
     /// Keys are stored as "Save_" + identifier; int, float and bool (as 0/1) values.
-    /// After DeleteAndStopSaving, Save does nothing until the next engine reset (the next start).
+    /// After DeleteAndStopSaving, Save does nothing until the game starts again.
     /// </summary>
     public static class SaveManager
     {
         const string Prefix = "Save_";
         static bool stopSaving;
-
-        static SaveManager()
-        {
-            Engine.OnReset += () => stopSaving = false;
-        }
 
         public static bool Exists(string identifier)
         {

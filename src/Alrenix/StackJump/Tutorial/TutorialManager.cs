@@ -39,7 +39,12 @@ namespace Alrenix.StackJump.Tutorial
         void Awake()
         {
             instance = this;
-            GameEventManager.Instance.Subscribe("OnMenuOpened", (sender, args) => TryShowCharacterTutorial());
+            GameEventManager.Instance.Subscribe("OnMenuOpened", OnMenuOpened);
+        }
+
+        void OnMenuOpened(object sender, GameEventArgs args)
+        {
+            TryShowCharacterTutorial();
         }
 
         void Start()
