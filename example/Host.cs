@@ -114,12 +114,9 @@ namespace Example
                 return;
             }
             PointerEventData data = new PointerEventData();
-            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
-                h.OnPointerDown(data);
-            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>())
-                h.OnPointerUp(data);
-            foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
-                h.OnPointerClick(data);
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
         }
 
         /// <summary>
@@ -129,18 +126,22 @@ namespace Example
         {
             GameObject target = Active<Transform>(name).gameObject;
             PointerEventData data = new PointerEventData();
-            foreach (IPointerDownHandler h in target.GetComponents<IPointerDownHandler>())
-                h.OnPointerDown(data);
-            foreach (IBeginDragHandler h in target.GetComponents<IBeginDragHandler>())
-                h.OnBeginDrag(data);
+            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
             data.delta = new Vector2(dx, 0);
             data.position = data.pressPosition + data.delta;
-            foreach (IDragHandler h in target.GetComponents<IDragHandler>())
-                h.OnDrag(data);
-            foreach (IEndDragHandler h in target.GetComponents<IEndDragHandler>())
-                h.OnEndDrag(data);
-            foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>())
-                h.OnPointerUp(data);
+            Send<IDragHandler>(target, h => h.OnDrag(data));
+            Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+        }
+
+        /// <summary>
+        /// Hands the pointer event to each component of the target that handles it.
+        /// </summary>
+        static void Send<T>(GameObject target, Action<T> handle)
+        {
+            foreach (T h in target.GetComponents<T>())
+                handle(h);
         }
 
         static void Show(TextWriter output)
