@@ -123,6 +123,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ADynamicChallengeSavesTheBestScoreItCountsFrom()
+        {
+            Host host = Play.StartWith(Play.NewDataDir(), ("Save_Challenge_Index", 5), ("Save_Challenge_Number", 6), ("Save_Stat_TopScore", 4));
+            Assert.Contains("ChallengeText: Score 5 in one run", Play.Run(host, "wait 1", "show"));
+
+            Run(host, 1);
+            Die(host);
+            Assert.Equal(4, PlayerPrefs.GetInt("Save_Challenge_Dynamic_Value"));
+        }
+
+        [Fact]
         public void TheLastChallengeLeavesTheAllCompleteState()
         {
             string data = Play.NewDataDir();

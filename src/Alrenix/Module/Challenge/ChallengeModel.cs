@@ -63,6 +63,7 @@ namespace Alrenix.Module.Challenge
 			}
 
 			this.challengeData = challengeData;
+			this.dynamicValue = dynamicValue;
 
 			challengeIndex = index;
 			this.challengeNumber = challengeNumber;
@@ -363,9 +364,9 @@ namespace Alrenix.Module.Challenge
 
 		public bool GetPartialCompletion(float xCompletion, float zCompletion)
 		{
-			if (valueZ > 0)
+			if (valueZ > 1)
 			{
-				// Partial completion is measured against Z when Z is positive, otherwise against
+				// Partial completion is measured against Z when Z is above 1, otherwise against
 				// X. An X of 0 divides by zero here.
 				float completion = (float)primaryProgressValue / (float)valueZ;
 				return !secondaryTargetReached && completion >= zCompletion && completion < 1;
