@@ -38,6 +38,14 @@ namespace Tests
         }
 
         [Fact]
+        public void TheClosingCarouselNoLongerScrolls()
+        {
+            Host host = Play.Start(Play.NewDataDir());
+            Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1", "click CharacterSelectBack", "drag ScrollBar -500", "wait 0.2");
+            Assert.Equal("Cube", CharacterSelect.instance.panel.GetCurrentCharacterItem().Name);
+        }
+
+        [Fact]
         public void BuyingSpendsTheCostAndRaisesThePriceToItsCapAndTooFewCoinsBuyNothing()
         {
             string data = Play.NewDataDir();

@@ -35,6 +35,8 @@ namespace Alrenix.Module.Character
         public void DisableScroll()
         {
             enableScroll = false;
+            // A drag or fling under way ends; the list eases to its destination.
+            isDragging = isMoving = false;
         }
 
         public float GetNearestX(float x)
@@ -103,6 +105,7 @@ namespace Alrenix.Module.Character
 
         public void OnBeginDrag(PointerEventData eventData)
         {
+            if (!enableScroll) return;
             isDragging = true;
             isMoving = true;
             pos = eventData.position.x;
@@ -110,6 +113,7 @@ namespace Alrenix.Module.Character
 
         public void OnDrag(PointerEventData eventData)
         {
+            if (!enableScroll) return;
             float delta = pos - eventData.position.x;
 
             rectTransform.offsetMin -= new Vector2(delta, 0);
