@@ -313,9 +313,9 @@ namespace Alrenix.Module.Character
 					cpi.LikePanel.SetActive(false);
 					cpi.description.gameObject.SetActive(false);
 
-					if (lockedCharacterMaterial != null)
+					if (unlockedCharacterMaterial != null)
 					{
-						cpi.Image.material = lockedCharacterMaterial;
+						cpi.Image.material = unlockedCharacterMaterial;
 					}
 				}
 				else
@@ -413,9 +413,9 @@ namespace Alrenix.Module.Character
 						cpi.LikePanel.SetActive(false);
 					}
 
-					if (unlockedCharacterMaterial != null)
+					if (lockedCharacterMaterial != null)
 					{
-						cpi.Image.material = unlockedCharacterMaterial;
+						cpi.Image.material = lockedCharacterMaterial;
 					}
 					cpi.Image.color = Color.black;
 				}
@@ -456,7 +456,7 @@ namespace Alrenix.Module.Character
 			if (menuCharacter.SelectedCharacter != null && !menuCharacter.SelectRandomCharacter)//this was for the case you select a character in the scene scroller or unlock a character
 				menuCharacter.scroll.GoToCharacterID(GetCharacterArrayPos(menuCharacter.SelectedCharacter), true);
 			else
-				menuCharacter.scroll.GoToCharacterID(GetCharacterArrayPos(menuCharacter.SelectedCharacter), true);
+				menuCharacter.scroll.GoToCharacterID(menuCharacter.SelectedCharacter != null ? GetCharacterArrayPos(menuCharacter.SelectedCharacter) : 0, true);
 
 			StartCoroutine(UpdateChallengeDescription(menuCharacter.SelectedCharacter));
 
