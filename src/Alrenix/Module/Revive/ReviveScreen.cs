@@ -159,7 +159,7 @@ namespace Alrenix.Module.Revive
             }
         }
 
-        void Destroy()
+        void OnDestroy()
         {
             GameEventManager.Instance.Unsubscribe("OnReviveAdWatched", OnAdWatched);
             GameEventManager.Instance.Unsubscribe("OnReviveAdClosedEarly", OnAdClosedEarly);
