@@ -17,6 +17,16 @@ public class AnalyticsTracker : MonoBehaviour
         SingletonClass<GameEventManager>.Instance.Subscribe("OnDeath", OnDeathEndpoint);
     }
 
+    void OnDestroy()
+    {
+        // The manager outlives this object, so the handlers leave it with this object.
+        if (SingletonClass<GameEventManager>.InstanceExists())
+        {
+            SingletonClass<GameEventManager>.Instance.Unsubscribe("OnCurrencyPickup", AddCurrencyEndpoint);
+            SingletonClass<GameEventManager>.Instance.Unsubscribe("OnDeath", OnDeathEndpoint);
+        }
+    }
+
     /// <summary>
     /// Adds to the amount of currency the player collected in their run, for later logging
     /// </summary>

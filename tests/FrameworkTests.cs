@@ -46,10 +46,22 @@ namespace Tests
             Assert.DoesNotContain("TotalScoreIncrease", counted);
         }
 
+        /// <summary>
+        /// With the debug event logger on. A channel keeps its subscribers of one kind when the
+        /// last of the other kind leaves.
+        /// </summary>
         [Fact]
         public void PriorityChainRunsOneHandlerPerCallInOrderAndQueueDeliversInOrder()
         {
-            Play.Start(Play.NewDataDir());
+            Scene.EventLog = true;
+            try
+            {
+                Play.Start(Play.NewDataDir());
+            }
+            finally
+            {
+                Scene.EventLog = false;
+            }
             GameEventManager events = GameEventManager.Instance;
             List<string> calls = new List<string>();
             events.SubscribeWithPriority("Chain", (s, a) => calls.Add("b"), 5);
@@ -59,9 +71,16 @@ namespace Tests
             events.NotifyCallback("Chain", new GameEventArgs());
             events.NotifyCallback("Chain", new GameEventArgs());
             Assert.Equal(new[] { "a", "b" }, calls);
+            System.EventHandler<GameEventArgs> plain = (s, a) => calls.Add("plain");
+            events.Subscribe("Chain", plain);
+            events.Unsubscribe("Chain", plain);
+            events.NotifyWithPriority("Chain", new GameEventArgs());
+            Assert.Equal(new[] { "a", "b", "a" }, calls);
 
             List<object> got = new List<object>();
             events.Subscribe("Queue", (s, a) => got.Add(a.GetArg(0)));
+            events.SubscribeWithPriority("Queue", plain, 1);
+            events.UnsubscribeWithPriority("Queue", plain);
             for (int i = 1; i <= 3; i++)
                 events.Enqueue("Queue", new GameEventArgs(i));
             events.DequeueFirst("Queue");
@@ -69,6 +88,8 @@ namespace Tests
             events.DequeueLast("Queue");
             Assert.Equal(new object[] { 1, 3 }, got);
             Assert.Null(events.PeekFirst("Queue"));
+            Assert.Null(events.PeekLast("Queue"));
+            Assert.True(events.DequeueFirst("Queue") && events.DequeueLast("Queue"));
             events.Enqueue("Queue", new GameEventArgs(4));
             events.Enqueue("Queue", new GameEventArgs(5));
             events.DequeueAll("Queue");

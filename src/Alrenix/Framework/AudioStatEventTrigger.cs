@@ -16,6 +16,15 @@ namespace Alrenix.Framework
             SingletonClass<GameEventManager>.Instance.Subscribe(statEventName, StatEventEndpoint);
         }
 
+        void OnDestroy()
+        {
+            // The manager outlives this object, so the handler leaves it with this object.
+            if (SingletonClass<GameEventManager>.InstanceExists())
+            {
+                SingletonClass<GameEventManager>.Instance.Unsubscribe(statEventName, StatEventEndpoint);
+            }
+        }
+
         void StatEventEndpoint(object sender, GameEventArgs args)
         {
             // The first event argument must be a boxed int, or the cast throws. Zero falls into

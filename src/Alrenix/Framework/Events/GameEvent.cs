@@ -183,9 +183,9 @@ namespace Alrenix.Framework.Events
         public bool Unsubscribe(System.EventHandler<GameEventArgs> notifyEvent)
         {
             this.NotifyEvent -= notifyEvent;
-            // True only when no plain subscribers and no queued args remain. The manager then
-            // drops the whole channel, including its priority list.
-            return this.NotifyEvent == null && this.eventQueue.Count < 1;
+            // True only when no plain subscribers, no priority subscribers and no queued args
+            // remain. The manager then drops the whole channel.
+            return this.NotifyEvent == null && this.priorityEventList.Count < 1 && this.eventQueue.Count < 1;
         }
 
         //- unsubscribe with priority
@@ -200,9 +200,9 @@ namespace Alrenix.Framework.Events
                 //- remove it from the list
                 this.priorityEventList.Remove(eventPriorityRemove);
             }
-            // Looks only at the priority list; plain subscribers and queued args are not
-            // considered.
-            return this.priorityEventList.Count < 1;
+            // True only when no priority subscribers, no plain subscribers and no queued args
+            // remain, as in Unsubscribe.
+            return this.priorityEventList.Count < 1 && this.NotifyEvent == null && this.eventQueue.Count < 1;
         }
     }
 }

@@ -255,8 +255,8 @@ namespace Alrenix.Framework.Events
             GameEvent gameEvent;
             if (this.eventDictionary.TryGetValue(eventName, out gameEvent))
             {
-                // The channel is removed, and the removal logged, only when no plain subscribers
-                // and no queued args remain. Its priority subscribers are discarded with it.
+                // The channel is removed, and the removal logged, only when no subscribers of
+                // either kind and no queued args remain.
                 if (gameEvent.Unsubscribe(notifyEvent))
                 {
                     foreach(GameEventLogger logger in this.loggers)
@@ -278,8 +278,8 @@ namespace Alrenix.Framework.Events
             GameEvent gameEvent;
             if (this.eventDictionary.TryGetValue(eventName, out gameEvent))
             {
-                // Removes the channel once its priority list is empty. Any plain subscribers and
-                // queued args it still holds are discarded.
+                // Removes the channel once it holds no subscribers of either kind and no queued
+                // args.
                 if (gameEvent.UnsubscribeWithPriority(notifyEvent))
                 {
                     foreach (GameEventLogger logger in this.loggers)

@@ -50,14 +50,14 @@ namespace Alrenix.Framework.Events.Logging
 
         public override void LogDequeueFirst(string eventName, GameEventArgs args)
         {
-            Debug.Log("Event " + eventName + " dequeued first item with args: " + args.ArgsToString());
+            Debug.Log("Event " + eventName + " dequeued first item with args: " + args?.ArgsToString());
         }
 
         public override void LogDequeueLast(string eventName, GameEventArgs args)
         {
             // These args are read with PeekLast before the queue is trimmed, so they are the ones
-            // delivered.
-            Debug.Log("Event " + eventName + " dequeued last item with args: " + args.ArgsToString());
+            // delivered. The queue-reading logs get null args from an empty queue and show none.
+            Debug.Log("Event " + eventName + " dequeued last item with args: " + args?.ArgsToString());
         }
 
         public override void LogDequeueAll(string eventName)
@@ -67,12 +67,12 @@ namespace Alrenix.Framework.Events.Logging
 
         public override void LogPeekFirst(string eventName, GameEventArgs args)
         {
-            Debug.Log("Event " + eventName + " peeked first item with args: " + args.ArgsToString());
+            Debug.Log("Event " + eventName + " peeked first item with args: " + args?.ArgsToString());
         }
 
         public override void LogPeekLast(string eventName, GameEventArgs args)
         {
-            Debug.Log("Event " + eventName + " peeked last item with args: " + args.ArgsToString());
+            Debug.Log("Event " + eventName + " peeked last item with args: " + args?.ArgsToString());
         }
 
         public override void LogRemoveFirst(string eventName)
