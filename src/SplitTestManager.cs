@@ -147,9 +147,9 @@ public class SplitTestManager : Singleton <SplitTestManager> {
 		if (splitTest == null)
 			return NotInTestGroup;
 		else if (splitTest.setGroup != 0) {
-			// A nonzero setGroup forces that option for every player, so options[0] can never be
-			// forced.
-			return splitTest.options[splitTest.setGroup];
+			// A nonzero setGroup forces that option for every player. It counts from one, as
+			// SplitTestComponent reads it, so setGroup 1 is options[0].
+			return splitTest.options[splitTest.setGroup - 1];
 		}else{
 			// The stored key is "AB Test " plus the test name, so test "Color" reads "AB Test
 			// Color".

@@ -73,9 +73,11 @@ namespace Tests
             AudioMixerGroupSettings music = AudioMixerGroupSettingsManager.Instance.GetMixerGroupSettings("Music");
             music.mixerGroup.audioMixer.GetFloat("MusicVolume", out float fading);
             Assert.InRange(fading, -79, -1);
-            Play.Run(host, "wait 0.5");
+            // The sound group's toggles leave the music's fade running.
+            Play.Run(host, "toggle SoundToggle off", "toggle SoundToggle on", "wait 0.75");
             music.mixerGroup.audioMixer.GetFloat("MusicVolume", out float off);
-            Assert.Equal(-80, off);
+            music.mixerGroup.audioMixer.GetFloat("SoundVolume", out float sound);
+            Assert.Equal((-80f, 0f), (off, sound));
 
             host = Play.Start(data);
             Assert.True(AudioController.Muted);
@@ -83,7 +85,7 @@ namespace Tests
             music = AudioMixerGroupSettingsManager.Instance.GetMixerGroupSettings("Music");
             Assert.False(music.isOn);
             music.mixerGroup.audioMixer.GetFloat("MusicVolume", out off);
-            music.mixerGroup.audioMixer.GetFloat("SoundVolume", out float sound);
+            music.mixerGroup.audioMixer.GetFloat("SoundVolume", out sound);
             Assert.Equal((-80f, 0f), (off, sound));
             Assert.Contains("AudioCheckmark: on", Play.Run(host, "toggle AudioToggle on", "show"));
             Assert.False(AudioController.Muted);
@@ -191,6 +193,7 @@ namespace Tests
             Assert.Contains("MenuColorBlue: Blue", shown);
             Assert.DoesNotContain("MenuColorGrey", shown);
             Assert.Contains("StartHintHint: Hint", shown);
+            Assert.Equal("Hint", SplitTestManager.Instance.GetPlayerTestGroup("StartHint"));
             Assert.Contains("LogoNewLogo: NewLogo", shown);
             Play.Run(host, "tap");
             Assert.Equal(1, PlayerPrefs.GetInt("VoodooSauce_GameCount"));

@@ -44,9 +44,11 @@ namespace Alrenix.Framework
             //Get the start volume that was set in inspector / cached from last time
             float startVolume = 0;
             // Read before SetVolume below. Otherwise the on level could be taken after the off
-            // value was written. Rounded to whole dB.
+            // value was written. Rounded to whole dB. A mixer still at the off level (the group
+            // was off when the scene was reloaded) keeps the inspector's on level.
             mixerGroup.audioMixer.GetFloat(mixerGroup.name + "Volume", out startVolume);
-            valueVolumeOn = Mathf.RoundToInt(startVolume);
+            if (startVolume > valueVolumeOff)
+                valueVolumeOn = Mathf.RoundToInt(startVolume);
 
             SetVolume(isOn);
 
@@ -72,10 +74,10 @@ namespace Alrenix.Framework
             float from = isOn ? valueVolumeOff : valueVolumeOn;
             float to = isOn ? valueVolumeOn : valueVolumeOff;
 
-            // Every instance uses the same tag "VolumeFade", so starting a fade on one group stops
-            // a fade still running on any other group.
-            Timing.KillCoroutines("VolumeFade");
-            Timing.RunCoroutine(FadeMixerVolume(from, to, fadeTransitionLength, mixerGroup.name + "Volume", mixerGroup), Segment.Update, "VolumeFade");
+            // Each group tags its fade with its own name, so starting a fade stops only this
+            // group's fade still running, and other groups' fades run on.
+            Timing.KillCoroutines("VolumeFade" + mixerGroup.name);
+            Timing.RunCoroutine(FadeMixerVolume(from, to, fadeTransitionLength, mixerGroup.name + "Volume", mixerGroup), Segment.Update, "VolumeFade" + mixerGroup.name);
         }
 
 
