@@ -18,12 +18,12 @@ namespace Tests
         /// A perfect landing's subscriber flashes the popup, which switches itself off. The run's
         /// end through the events: the "OnDeath" subscriber shows the game-over banner,
         /// the end chain's first handler fades it out and only then hands on to the menu, and the
-        /// menu's total-score counter counts up to the new total with its "+N".
+        /// menu's total-score counter counts up from the saved total to the new one with its "+N".
         /// </summary>
         [Fact]
         public void RunEndShowsBannerThenMenuThenCountsTheTotal()
         {
-            Host host = Play.Start(Play.NewDataDir());
+            Host host = Play.StartWith(Play.NewDataDir(), ("Save_Stat_TotalScore", 100));
             Play.Run(host, "wait 1", "tap");
             Play.Jump(host);
             Play.Jump(host);
@@ -42,7 +42,7 @@ namespace Tests
             string counting = Play.Run(host, "wait 1.3", "show");
             Assert.Contains("TotalScoreIncrease: +" + score, counting);
             string counted = Play.Run(host, "wait 1.5", "show");
-            Assert.Contains("TotalScore: " + score, counted);
+            Assert.Contains("TotalScore: " + (100 + score), counted);
             Assert.DoesNotContain("TotalScoreIncrease", counted);
         }
 
@@ -106,6 +106,9 @@ namespace Tests
             Host host = Play.Start(Play.NewDataDir());
             Play.Run(host, "wait 1");
             GameObject banner = host.Scene.Canvas.transform.Find("GameOverBanner").gameObject;
+            AlrenixAnimationActivator popIn = banner.GetComponent<AlrenixAnimationActivator>();
+            int popped = 0;
+            popIn.OnFinished.AddListener(() => popped++);
             banner.SetActive(true);
             Text text = banner.GetComponentInChildren<Text>();
             Play.Run(host, "wait 0.15");
@@ -114,6 +117,11 @@ namespace Tests
             Play.Run(host, "wait 0.3");
             Assert.Equal(1f, banner.transform.localScale.x, 3);
             Assert.Equal(1f, text.color.a, 3);
+            // Each of its two animations raises its OnFinished, also when played again.
+            Assert.Equal(2, popped);
+            popIn.DoAnimate();
+            Play.Run(host, "wait 0.45");
+            Assert.Equal(4, popped);
 
             GameObject panel = host.Scene.Canvas.transform.Find("TotalScorePanel").gameObject;
             AlrenixAnimator show = panel.GetComponents<AlrenixAnimator>().First(a => a.animationId == "show");
@@ -139,6 +147,11 @@ namespace Tests
             // A swipe first: the tap after it still counts.
             Play.Run(host, "wait 1", "click CharacterSelectButton", "wait 1", "drag RandomSwitch -50", "wait 0.5");
             Switch random = CharacterSelect.instance.SelectRandomCharacterSwitch;
+            // Drags shorter than the swipe distance leave the switch off; a swipe right turns it on.
+            Play.Run(host, "drag RandomSwitch 5", "drag RandomSwitch -5");
+            Assert.False(random.isOn);
+            Play.Run(host, "drag RandomSwitch 50", "wait 0.5");
+            Assert.True(random.isOn);
             bool was = random.isOn;
             Play.Run(host, "click RandomSwitch", "wait 0.3");
             Assert.Equal(!was, random.isOn);

@@ -65,11 +65,13 @@ namespace Alrenix.Framework
 
         void OnEnable()
         {
-            // OnEnable runs before Start, so tempLerps exists with one slot per animator when
-            // Start reads it. The slots stay null until a DoAnimate method fills them.
+            // OnEnable runs before Start, so tempLerps holds each animator's wrapper for this
+            // object when Start adds the listeners. The animators keep these wrappers, so the
+            // listeners stay on the ones the DoAnimate methods fetch again.
             tempLerps = new AlrenixAnimationWrapper[multiAnimations.Length];
             for (int i = 0; i < multiAnimations.Length; i++)
             {
+                tempLerps[i] = multiAnimations[i].CreateAnimation(gameObject, curveOffset, delay, duration);
                 // If both flags are set, forward and backward are both started on this object,
                 // backward last.
                 if (OnEnabledForward)
@@ -104,8 +106,8 @@ namespace Alrenix.Framework
 
         public override void DoAnimate()
         {
-            // Each DoAnimate variant replaces tempLerps with fresh wrappers. The wrappers are
-            // built from this component's curveOffset, delay and duration, which override the base
+            // Each DoAnimate variant refills tempLerps with the animators' wrappers. The wrappers
+            // take this component's curveOffset, delay and duration, which override the base
             // animation's values. The matching animator call then starts.
             tempLerps = new AlrenixAnimationWrapper[multiAnimations.Length];
             for (int i = 0; i < multiAnimations.Length; i++)

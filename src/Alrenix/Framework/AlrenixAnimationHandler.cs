@@ -14,10 +14,10 @@ namespace Alrenix.Framework
     {
         /// <summary>
         /// One cached yield instruction is shared by every coroutine, so no wait object is
-        /// allocated per step. Each step resumes no sooner than 0.01 s later, and the real elapsed
-        /// time comes from Time.deltaTime.
+        /// allocated per step. Each step resumes on the next frame, so adding that frame's
+        /// Time.deltaTime counts every frame's time once, at any frame rate.
         /// </summary>
-        WaitForSeconds waitForSeconds = new WaitForSeconds(0.01f);
+        WaitForSeconds waitForSeconds = new WaitForSeconds(0f);
 
         #region Setup
         public void SetupLerp(AlrenixAnimationWrapper wrapper, bool isBackwards)

@@ -64,7 +64,8 @@ namespace UnityEngine.UI
                 isDragging = true;
             }
             
-            if (eventData.position.x > startPosX - swipeDistance)
+            // A swipe right past swipeDistance turns the switch on, one left past it turns it off.
+            if (eventData.position.x > startPosX + swipeDistance)
             {
                 if (!switchObject.isOn)
                 {
@@ -72,7 +73,7 @@ namespace UnityEngine.UI
                     GetComponent<Alrenix.Framework.AudioToggleTrigger>().PlaySound(true);
                 }
             }
-            else if (eventData.position.x < startPosX + swipeDistance && switchObject.isOn)
+            else if (eventData.position.x < startPosX - swipeDistance && switchObject.isOn)
             {
                 ValueChanged(false);
                 GetComponent<Alrenix.Framework.AudioToggleTrigger>().PlaySound(false);

@@ -101,9 +101,12 @@ namespace Alrenix.Framework.Interface
             {
             }
 
-            // Start equals end, so nothing is rendered until a new target arrives.
+            // Start equals end, so nothing is rendered until a new target arrives. The shown value
+            // is the parsed one, so the first count runs on from it.
             this.endNumber = this.currentNumber;
             this.endNumberF = this.currentNumberF;
+            this.interpolationNumber = this.currentNumber;
+            this.interpolationNumberF = this.currentNumberF;
 
             //- get animations data
             if (this.animationObject != null)
