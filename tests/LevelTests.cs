@@ -114,6 +114,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEndlessPresetLevelGrowsPastItsBlocks()
+        {
+            Host host = Play.Start(Play.NewDataDir());
+            Settings.LevelCategories[0].gameMode = Levels.LevelSettings.GameMode.Endless;
+            Play.Run(host, "wait 1", "click LevelsButton", "wait 1", "click Level1-1", "wait 1");
+            // Past its three blocks the tower goes on as in an endless run.
+            Play.Land(host, 5);
+            Assert.True(GameManager.instance.gameStarted);
+            Assert.Equal(5, ChunksManager.instance.currentPlatformsCount);
+        }
+
+        [Fact]
         public void LevelingStartsTheNextLevelWithTheScoreKept()
         {
             Host host = Play.Start(Play.NewDataDir());

@@ -566,6 +566,14 @@ namespace Alrenix.StackJump.Level
             {
                 return p1.DelayAfterLevelStart.CompareTo(p2.DelayAfterLevelStart);
             });
+            // An endless tower goes on past the preset: AddPlatform2 draws new values and continues
+            // this timeline, its first block one preset interval after the last.
+            pValuesList = presetValuesList;
+            speedValues = new List<float>();
+            intervalValues = new List<float>();
+            directionValues = new List<float>();
+            globalCurrentHitTime = currentHitTime;
+            globalNextInterval = levelData.platforms[numOfStackObj - 1].interval;
         }
 
       
@@ -732,7 +740,9 @@ namespace Alrenix.StackJump.Level
 		{
             for (int i = 0; i < currentPlatforms.Count; i++)
             {
-                // Unlike GameOver, this does not skip destroyed blocks.
+                // Destroyed blocks are skipped, as in GameOver.
+                if (!currentPlatforms[i])
+                    continue;
                 Platform p = currentPlatforms[i].GetComponent<Platform>();
                 p.SetFrozen( frozen );
                 
@@ -743,7 +753,7 @@ namespace Alrenix.StackJump.Level
 		{
 			// Only the first block that has not reached its place is moved into it.
 			foreach (GameObject o in currentPlatforms) {
-				if (!o.GetComponent<Platform> ().IsDestinationReached ()) {
+				if (o && !o.GetComponent<Platform> ().IsDestinationReached ()) {
 					o.GetComponent<Platform> ().MoveToFinalPosition ();
 					break;
 				}
@@ -782,7 +792,8 @@ namespace Alrenix.StackJump.Level
             // Stores the landed block index as the height reached.
             landHeight = idx;
 
-			LevelingManager.Instance.LevelProgress (idx);
+			if (LevelingManager.Instance)
+				LevelingManager.Instance.LevelProgress (idx);
 
 
             if (LevelingManager.Instance && LevelingManager.Instance.IsLevelingActive && GameManager.instance.gameMode == LevelSettings.GameMode.Endless)
