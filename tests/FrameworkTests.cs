@@ -174,7 +174,7 @@ namespace Tests
 
             LevelController levels = host.Scene.LevelController;
             levels.StartRun(3);
-            Assert.Equal(3, levels.container.childCount);
+            Assert.Equal(new float[] { 0, 1, 2 }, levels.container.Cast<Transform>().Select(t => t.position.y));
             Assert.All(levels.container.Cast<Transform>(), t => Assert.NotNull(t.GetComponent<Platform>()));
             levels.clean();
             Engine.Step();

@@ -33,13 +33,14 @@ namespace Alrenix.StackJump.Level{
             for(int i = 0; i < container.childCount; i++){
                 Destroy(container.GetChild(i).gameObject);
             }
+            currentY = 0;
         }
 
         void generatePlatform(){
             int index= Random.Range( 0, stacks.Count);
             GameObject toAdd = Instantiate(stacks[index], container);
-            // currentY is never changed, so every stack is placed at the same height.
-            toAdd.transform.position = new Vector3(0,currentY,0);
+            // Each stack is placed one unit above the last, so they form a column.
+            toAdd.transform.position = new Vector3(0,currentY++,0);
             Platform platformScript = toAdd.AddComponent<Platform>();
         }
 	
