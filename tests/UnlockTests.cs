@@ -133,7 +133,7 @@ namespace Tests
 
             PlayerPrefs.SetInt("Save_Stat_TotalCurrency", 500);
             host = Play.Start(data);
-            shown = Play.Run(host, "wait 1", "click CharactersButton", "wait 0.5", "click CharacterMenuBack", "wait 0.5", "show");
+            shown = Play.Run(host, "wait 1", "click CharactersButton", "wait 0.5", "click CharacterMenuBack", "wait 0.5", "key Return", "wait 0.5", "show");
             Assert.DoesNotContain("TutorialHint", shown);
         }
     }

@@ -54,6 +54,7 @@ namespace Alrenix.StackJump.Tutorial
 
         void OnDestroy()
         {
+            GameEventManager.Instance.Unsubscribe("OnMenuOpened", OnMenuOpened);
             Save();
         }
 
@@ -101,9 +102,10 @@ namespace Alrenix.StackJump.Tutorial
                 currentMaterial.color = currentImage.color;
             }
             
+            // Return asks for the tutorial as opening the menu does, so it shows only when it may.
             if(Input.GetKeyDown(KeyCode.Return))
             {
-                ProgressCharacterTutorial();
+                TryShowCharacterTutorial();
             }
         }
 

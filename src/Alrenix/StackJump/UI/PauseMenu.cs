@@ -27,6 +27,11 @@ namespace Alrenix.StackJump.UI
             SingletonClass<GameEventManager>.Instance.Subscribe(BackButton.OnBackButton, OnAndroidBackButton);
         }
 
+        void OnDestroy()
+        {
+            SingletonClass<GameEventManager>.Instance.Unsubscribe(BackButton.OnBackButton, OnAndroidBackButton);
+        }
+
 
         void OnAndroidBackButton(System.Object sender, GameEventArgs args)
         {
