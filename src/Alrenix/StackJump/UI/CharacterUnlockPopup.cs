@@ -50,6 +50,11 @@ namespace Alrenix.StackJump.UI
             GameEventManager.Instance.Subscribe(BackButton.OnBackButton, OnAndroidBackButton);
         }
 
+        void OnDestroy()
+        {
+            GameEventManager.Instance.Unsubscribe(BackButton.OnBackButton, OnAndroidBackButton);
+        }
+
         void Start()
         {
             if (Alrenix.StackJump.Gameplay.GameManager.instance.enableThemeSelection && includeTheme)
@@ -171,6 +176,8 @@ namespace Alrenix.StackJump.UI
                     maxWait = Mathf.Max(ani.duration, maxWait);
                     ani.DOPlayBackwards();
                 }
+                // Locked again so a second close while the tweens play does not close twice.
+                lockPrompt = true;
                 Invoke("DoClose", maxWait);
             }
         }

@@ -29,9 +29,16 @@ namespace Alrenix.StackJump.UI
             GameEventManager.Instance.Subscribe("OnCurrencyPickup", OnUpdateAdditive);
             GameEventManager.Instance.Subscribe("UpdateCurrency", OnUpdate);
 
-            // Shows the stored balance at start; the Time.time check keeps this first update from
-            // animating.
+            // Shows the stored balance at start; stat is taken first, so this first update does
+            // not animate.
+            stat = StatManager.Instance.GetStatValue("TotalCurrency").GetValue<int>();
             OnUpdate(null, null);
+        }
+
+        void OnDestroy()
+        {
+            GameEventManager.Instance.Unsubscribe("OnCurrencyPickup", OnUpdateAdditive);
+            GameEventManager.Instance.Unsubscribe("UpdateCurrency", OnUpdate);
         }
 
         int stat;
