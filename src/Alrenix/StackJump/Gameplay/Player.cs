@@ -120,7 +120,11 @@ namespace Alrenix.StackJump.Gameplay
             PerfectJumpCounterUI.instance.Hide();
             PerfectJumpCounter = 0;
             PerfectJumpActiveSequence = 0;
+            PerfectJumpTotal = 0;
+            if (enableFeverMode)
+                DisableFeverMode();
             AudioController.ResetPitch("Perfect");
+            reviveUsed = false;
             canUpdate = true;
             rb.isKinematic = false;
             rb.velocity = Vector3.zero;
