@@ -187,7 +187,7 @@ namespace Alrenix.Framework
             switch (w.animationMaterialType)
             {
                 case AnimationMaterialType.Text:
-                    yield return h.FadeText(this, w, b, true, (Text)null);
+                    yield return h.FadeText(this, w, b, true, null);
                     break;
                 case AnimationMaterialType.Image:
                     if (w.objectToLerp.GetComponentInChildren<Image>() == null && w.objectToLerp.GetComponentInChildren<RawImage>() != null)
