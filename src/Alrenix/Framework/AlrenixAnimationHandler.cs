@@ -660,8 +660,7 @@ namespace Alrenix.Framework
                 float curveValue = curve.Evaluate(timerCur / duration) * targetFillAmount;
 
                 image.fillAmount = curveValue;
-                float currentFillAmount = curveValue;
-                text.text = ((currentFillAmount * 100)).ToString("0") + "%";
+                text.text = (curveValue * 100).ToString("0") + "%";
                 yield return waitForSeconds;
             }
         }
