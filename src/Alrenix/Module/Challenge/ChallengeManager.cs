@@ -92,8 +92,8 @@ namespace Alrenix.Module.Challenge
 		{
 			// The currency reward grows with the completed count, for example 20 × 4 = 80 once
 			// four challenges are done.
-			var currentChallengeIndex = challengeController.GetChallengeCompleted();
-			SingletonClass<GameEventManager>.Instance.Notify("RewardTotalCurrency", new GameEventArgs(20 * currentChallengeIndex, 492876847));
+			var completedCount = challengeController.GetChallengeCompleted();
+			SingletonClass<GameEventManager>.Instance.Notify("RewardTotalCurrency", new GameEventArgs(20 * completedCount, 492876847));
 		}
 
 		#region Save/Load
