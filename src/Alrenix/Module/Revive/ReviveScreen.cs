@@ -262,10 +262,10 @@ namespace Alrenix.Module.Revive
                     break;
                 case CanDoRevive.YesChallenge:
                     StatusText.text = "Almost completed challenge";
-                    int right = ReviveManager.Instance.CurrentChallengeValue;
+                    int progress = ReviveManager.Instance.CurrentChallengeValue;
                     int required = ReviveManager.Instance.CurrentChallengeRequired;
-                    StatusBarText.text = right.ToString() + "/" + required.ToString();
-                    StatusSlider.value = Mathf.Clamp01((float)right / (float)required);
+                    StatusBarText.text = progress.ToString() + "/" + required.ToString();
+                    StatusSlider.value = Mathf.Clamp01((float)progress / (float)required);
                     break;
             }
         }
