@@ -33,7 +33,7 @@ namespace Alrenix.Module.Character
 		public DOTweenAnimation scaleUpAnimation;
 		public DOTweenAnimation scaleBackAnimation;
 
-		private int lastSelectedId = -1;
+		private int lastCategoryId = -1;
 
 		public Material unlockedCharacterMaterial, lockedCharacterMaterial;
 
@@ -123,8 +123,8 @@ namespace Alrenix.Module.Character
 			//this sets the theme id depending on the selected character category, once the scroller has no scroll target
 			if (CharacterSelect.instance.scroll.scrollTarget == null)
 			{
-				lastSelectedId = GetCurrentCharacterItem().CategoryInt;
-				if (lastSelectedId != StackJump.Themes.ThemeBuilder.instance.getTheme())
+				lastCategoryId = GetCurrentCharacterItem().CategoryInt;
+				if (lastCategoryId != StackJump.Themes.ThemeBuilder.instance.getTheme())
 					StackJump.Themes.ThemeBuilder.instance.handleTheme(false, true, GetCurrentCharacterItem());
 			}
 
@@ -280,15 +280,15 @@ namespace Alrenix.Module.Character
 					targetPos += 100;
 				}
 
-				GameObject nu = Instantiate(characterPrefab, scrollBar.transform);
-				nu.SetActive(true);
-				nu.transform.localScale = Vector3.one;
-				nu.transform.localPosition = new Vector3(nu.transform.localPosition.x, nu.transform.localPosition.y, 0);
+				GameObject newPanel = Instantiate(characterPrefab, scrollBar.transform);
+				newPanel.SetActive(true);
+				newPanel.transform.localScale = Vector3.one;
+				newPanel.transform.localPosition = new Vector3(newPanel.transform.localPosition.x, newPanel.transform.localPosition.y, 0);
 
 				CharacterPos.Add(targetPos);
 				targetPos += 400;
 
-				CharacterPanelItem cpi = nu.GetComponent<CharacterPanelItem>();
+				CharacterPanelItem cpi = newPanel.GetComponent<CharacterPanelItem>();
 				if (Singleton<CharacterManager>.Instance.UnlockData[ci.ID].CharacterUnlocked)
 				{
 					cpi.charName = ci.Name;
@@ -345,9 +345,9 @@ namespace Alrenix.Module.Character
 						cpi.Model = Instantiate(ci.Model, CharacterHolder.instance.transform);
 						Destroy(cpi.Model.GetComponent<Player>());
 
-						SkinnedMeshRenderer[] sk = cpi.Model.GetComponentsInChildren<SkinnedMeshRenderer>(true);
+						SkinnedMeshRenderer[] skinnedMeshRenderers = cpi.Model.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 
-						foreach (SkinnedMeshRenderer skinnedMeshRenderer in sk)
+						foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers)
 						{
 							for (int j = 0; j < skinnedMeshRenderer.materials.Length; j++)
 							{
@@ -367,9 +367,9 @@ namespace Alrenix.Module.Character
 							}
 						}
 
-						MeshRenderer[] me = cpi.Model.GetComponentsInChildren<MeshRenderer>(true);
+						MeshRenderer[] meshRenderers = cpi.Model.GetComponentsInChildren<MeshRenderer>(true);
 
-						foreach (MeshRenderer meshRenderer in me)
+						foreach (MeshRenderer meshRenderer in meshRenderers)
 						{
 							for (int j = 0; j < meshRenderer.materials.Length; j++)
 							{
