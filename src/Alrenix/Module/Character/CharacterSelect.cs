@@ -220,7 +220,6 @@ namespace Alrenix.Module.Character
         public bool CanAffordCharacterBuy()
         {
             var stat = StatManager.Instance.GetStatFromName("TotalCurrency");
-            int stat_val = stat.value.GetValue<int>();
 
             if(CharacterManager.Instance.CanUnlockRandomCharacter() && stat.CanSpendCurrency(CharacterManager.Instance.CharacterBuyCost))
             {
@@ -357,8 +356,7 @@ namespace Alrenix.Module.Character
         {
             var unlocked_count = CharacterManager.Instance.GetUnlockedCount(true);
             var total_count = CharacterManager.Instance.GetUnlockableTotal(true);
-            string total_string = total_count.ToString();
-            return unlocked_count.ToString() + "/" + total_string;
+            return unlocked_count.ToString() + "/" + total_count.ToString();
             
         }
 

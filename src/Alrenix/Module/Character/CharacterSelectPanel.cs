@@ -442,7 +442,6 @@ namespace Alrenix.Module.Character
 				cpi.Model.transform.localEulerAngles = Vector3.up * 180;
 
 				GameObject nameTag = Instantiate(CharacterNameTag, cpi.Model.transform);
-				Localize nameTagText = nameTag.GetComponentInChildren<Localize>();
 				nameTag.transform.localEulerAngles = Vector3.up * 180;
 				nameTag.transform.localPosition = Vector3.zero;
 				nameTag.transform.Find("challengeText").GetComponent<Text>().text = string.Empty;
