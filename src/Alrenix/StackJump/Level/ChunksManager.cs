@@ -273,7 +273,7 @@ namespace Alrenix.StackJump.Level
                 }
                 float yOffset = 0;
 
-                GameObject toAdd = (GameObject)Instantiate(newStack, chunksContainer);
+                GameObject toAdd = Instantiate(newStack, chunksContainer);
                 toAdd.transform.localPosition = Vector3.zero;
                 Platform platformScript = toAdd.GetComponent<Platform>();
                 // idx starts at 1, matching the landed count used by completionCheck.
@@ -398,7 +398,7 @@ namespace Alrenix.StackJump.Level
             float nextInterval = globalNextInterval;
 
             //Instantiates the generated gameobject stack with the global variables above.
-            GameObject toAdd = (GameObject)Instantiate(newStack, chunksContainer);
+            GameObject toAdd = Instantiate(newStack, chunksContainer);
             toAdd.transform.localPosition = Vector3.zero;
             Platform platformScript = toAdd.GetComponent<Platform>();
             // Grows order by one so its length keeps matching the tower height for
@@ -491,7 +491,7 @@ namespace Alrenix.StackJump.Level
                     }
                 }
 
-                GameObject toAdd = (GameObject)Instantiate(newStack, chunksContainer);
+                GameObject toAdd = Instantiate(newStack, chunksContainer);
                 toAdd.transform.localPosition = Vector3.zero;
                 Platform platformScript = toAdd.GetComponent<Platform>();
                 platformScript.idx = i+1;
