@@ -704,7 +704,7 @@ namespace Alrenix.StackJump.Gameplay
         GameObject InstantiatePool(GameObject prefab, Vector3 pos, Quaternion rot)
         {
             if(poolInstance == null)
-                return poolInstance = Instantiate(prefab, pos, rot) as GameObject;
+                return poolInstance = Instantiate(prefab, pos, rot);
             else
             {
                 poolInstance.transform.position = pos;
@@ -745,7 +745,7 @@ namespace Alrenix.StackJump.Gameplay
             {
                 if(poolInstance1 == null)
                 {
-                    return poolInstance1 = Instantiate(prefab, pos, rot) as GameObject;
+                    return poolInstance1 = Instantiate(prefab, pos, rot);
                 }
                 else
                 {
@@ -773,7 +773,7 @@ namespace Alrenix.StackJump.Gameplay
             {
                 if(poolInstance2 == null)
                 {
-                    return poolInstance2 = Instantiate(prefab, pos, rot) as GameObject;
+                    return poolInstance2 = Instantiate(prefab, pos, rot);
                 }
                 else
                 {
