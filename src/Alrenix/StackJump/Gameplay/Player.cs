@@ -481,9 +481,9 @@ namespace Alrenix.StackJump.Gameplay
             Platform platform = col.gameObject.GetComponent<Platform>();
             platform.targetX = platform.transform.position.x;    
                 
-            // Perfect landings are scored in gameMode 0, and in PerfectJumps mode only after the
+            // Perfect landings are scored in Endless mode, and in PerfectJumps mode only after the
             // game has started.
-            if ((int)GameManager.instance.gameMode == 0 ||
+            if (GameManager.instance.gameMode == LevelSettings.GameMode.Endless ||
                 (GameManager.instance.gameMode == LevelSettings.GameMode.PerfectJumps && GameManager.instance.gameStarted)) 
             {
                 perfectJump = HandlePerfectJump(platform);

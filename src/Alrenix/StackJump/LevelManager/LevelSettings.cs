@@ -11,8 +11,7 @@ namespace Alrenix.StackJump.LevelManager
     public class LevelSettings : ScriptableObject
     {
         /// <summary>
-        /// Endless stays first: callers test (int)gameMode == 0 for it. Normal is a preset level
-        /// with no special rule.
+        /// Endless stays first. Normal is a preset level with no special rule.
         /// </summary>
         public enum GameMode
         {
