@@ -527,12 +527,12 @@ namespace Alrenix.StackJump.Gameplay
                 // Vibration strength follows the displayed streak. A streak of 0 gives Light, 1 to
                 // 10 gives Medium, and 11 or more gives Heavy, which means from the 12th perfect
                 // landing onwards.
-                int totalJumpsWithoutStreakAdvancement = PerfectJumpTotal - 1;
-                if (totalJumpsWithoutStreakAdvancement >= perfectJumpStreakToVibrate)
+                int shownStreak = PerfectJumpTotal - 1;
+                if (shownStreak >= perfectJumpStreakToVibrate)
                 {
                     VibrationManager.Instance.Vibrate(VibrationManager.VibrationType.Heavy);
                 }
-                else if (totalJumpsWithoutStreakAdvancement > 0)
+                else if (shownStreak > 0)
                 {
                     VibrationManager.Instance.Vibrate(VibrationManager.VibrationType.Medium);
                 }
@@ -555,12 +555,12 @@ namespace Alrenix.StackJump.Gameplay
             // the streak, so the same platform is never counted twice.
             if (Platforms.Count > 0 && platform == Platforms[Platforms.Count - 1])
                 return false;
-            float currenrJumpX = platform.transform.localEulerAngles.y;
+            float currentJumpX = platform.transform.localEulerAngles.y;
 
             // The angle difference is signed by the platform's direction and then made absolute.
             // For example, with a lenience of 0.48, a last value of 10.0 and a current value of
             // 10.3, the diff is 0.3 and the landing is perfect.
-            float diff = Mathf.Abs(platform.GetDirection() > 0f ? currenrJumpX - PerfectLastJumpX : PerfectLastJumpX - currenrJumpX);
+            float diff = Mathf.Abs(platform.GetDirection() > 0f ? currentJumpX - PerfectLastJumpX : PerfectLastJumpX - currentJumpX);
             
             // The first landing of a streak has nothing to compare against, so it always starts a
             // new streak.
@@ -592,27 +592,27 @@ namespace Alrenix.StackJump.Gameplay
                 
                 PerfectJumpCounter++;
                 PerfectJumpTotal++;
-                PerfectLastJumpX = currenrJumpX;
+                PerfectLastJumpX = currentJumpX;
 
-                var comp = PerfectJumpSequences[PerfectJumpActiveSequence];
+                var sequence = PerfectJumpSequences[PerfectJumpActiveSequence];
 
                 // Sequence 0 advances only once the counter exceeds JumpCount, while later
                 // sequences advance as soon as they reach it. With JumpCount 3, sequence 0
                 // advances on the 4th counted landing and sequence 1 on the 3rd. The last sequence
                 // is never passed.
-                if (PerfectJumpCounter > comp.JumpCount || PerfectJumpCounter >= comp.JumpCount && PerfectJumpActiveSequence > 0)
+                if (PerfectJumpCounter > sequence.JumpCount || PerfectJumpCounter >= sequence.JumpCount && PerfectJumpActiveSequence > 0)
                 {
                     if (PerfectJumpActiveSequence < PerfectJumpSequences.Count - 1)
                         PerfectJumpActiveSequence++;
                     PerfectJumpCounter = 0;
                 }
 
-                // comp was read before the sequence advanced, so score and fever use the sequence
-                // this landing belongs to. Fever starts when that score equals the last sequence's
-                // score.
-                var sequenceNo = comp.Score;
-                var serializedClass = PerfectJumpSequences[PerfectJumpSequences.Count - 1];
-                if(sequenceNo == serializedClass.Score && !enableFeverMode)
+                // sequence was read before the active sequence advanced, so score and fever use the
+                // sequence this landing belongs to. Fever starts when that score equals the last
+                // sequence's score.
+                var sequenceScore = sequence.Score;
+                var finalSequence = PerfectJumpSequences[PerfectJumpSequences.Count - 1];
+                if(sequenceScore == finalSequence.Score && !enableFeverMode)
                 {
                     EnableFeverMode();
                 }
@@ -632,12 +632,12 @@ namespace Alrenix.StackJump.Gameplay
                     PerfectJumpCounterUI.instance.Show(PerfectJumpTotal - 1);
 
                     if(GameManager.instance.isEndless())
-                        SingletonClass<GameEventManager>.Instance.Notify("OnScoreIncrease", new GameEventArgs(comp.Score));
+                        SingletonClass<GameEventManager>.Instance.Notify("OnScoreIncrease", new GameEventArgs(sequence.Score));
 
-                    ChunksManager.instance.Score += comp.Score;
-                    if (comp.Animation != null)
+                    ChunksManager.instance.Score += sequence.Score;
+                    if (sequence.Animation != null)
                     {
-                        var obj = InstantiatePool(comp.Animation, new Vector3(0, platform.transform.position.y + 0.5f, transform.position.z - 0.65f), Quaternion.identity);
+                        var obj = InstantiatePool(sequence.Animation, new Vector3(0, platform.transform.position.y + 0.5f, transform.position.z - 0.65f), Quaternion.identity);
                         obj.GetComponent<PerfectJumpParticles>().PlayParticles(lastSequence);
 
                         if (GameManager.instance.gameMode != LevelSettings.GameMode.PerfectJumps)
@@ -645,7 +645,7 @@ namespace Alrenix.StackJump.Gameplay
                             var bonus = InstantiatePoolAlternate(PerfectJumpBonusText, new Vector3(0, platform.transform.position.y + 0.5f, transform.position.z - 0.65f), Quaternion.identity);
                             // The bonus text adds the sequence score and the leveling bonus
                             // together. A score of 2 with a bonus of 3 shows "+5".
-                            bonus.GetComponent<TextMesh>().text = "+" + (comp.Score + LevelingManager.Instance.PerfectJumpScore);
+                            bonus.GetComponent<TextMesh>().text = "+" + (sequence.Score + LevelingManager.Instance.PerfectJumpScore);
                         }
                     }
                     perfectJumpCount++;
