@@ -65,11 +65,11 @@ namespace Alrenix.StackJump.Gameplay
         {
             startPos = transform.position;
             startRot = transform.rotation;
-            float chz = startPos.z;
-            Vector3 pp = Player.Instance.transform.position;
+            float cameraZ = startPos.z;
+            Vector3 playerPosition = Player.Instance.transform.position;
             // Horizontal distance from the player at start, used as the orbit radius when the
             // camera tilts.
-            startingZPos = Mathf.Abs(chz - pp.z);
+            startingZPos = Mathf.Abs(cameraZ - playerPosition.z);
 
             cameraFogStart = RenderSettings.fogStartDistance;
             cameraFogEnd = RenderSettings.fogEndDistance;
