@@ -252,26 +252,26 @@ namespace Alrenix.StackJump.Themes
         /// Replaces the player: the old Player instance is destroyed and the new model's Player
         /// becomes the static instance.
         /// </summary>
-        public void setCharacter(CharacterItem t)
+        public void setCharacter(CharacterItem character)
         {
-            if (t == null)
+            if (character == null)
             {
-                t = CharacterMenu.instance.GetSelectedCharacter();
+                character = CharacterMenu.instance.GetSelectedCharacter();
             }
-            if (t == null) return;
+            if (character == null) return;
             
             if (Player.Instance)
             {
                 Destroy(Player.Instance.gameObject);
             }
 
-            GameObject go = Instantiate(t.Model);
+            GameObject go = Instantiate(character.Model);
             Player.Instance = go.GetComponent<Player>();
             // Kinematic so the model stays put at its display position until gameplay releases it.
             Player.Instance.GetComponent<Rigidbody>().isKinematic = true;
             Player.Instance.transform.localPosition = new Vector3(0f, 0f, -8.7f);
             Player.Instance.transform.localEulerAngles = Vector3.up * 180;
-            currentChar = t;
+            currentChar = character;
         }
     
         public Theme getActiveTheme()
