@@ -211,8 +211,7 @@ namespace Alrenix.StackJump.Level
         int getRandomClusterSize()
         {
             // The int overload excludes its max, so the +1 lets highClusterSize itself be chosen.
-            int output = UnityEngine.Random.Range(lowClusterSize, highClusterSize+1);
-            return output;
+            return UnityEngine.Random.Range(lowClusterSize, highClusterSize+1);
         }
 
         /**

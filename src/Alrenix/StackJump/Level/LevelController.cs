@@ -41,7 +41,7 @@ namespace Alrenix.StackJump.Level{
             GameObject toAdd = Instantiate(stacks[index], container);
             // Each stack is placed one unit above the last, so they form a column.
             toAdd.transform.position = new Vector3(0,currentY++,0);
-            Platform platformScript = toAdd.AddComponent<Platform>();
+            toAdd.AddComponent<Platform>();
         }
 	
     }

@@ -113,8 +113,7 @@ namespace Alrenix.StackJump.Themes
         public bool UnlockedTheme(int id)
         {
             // Throws if the ID is absent, e.g. before SetDefaultUnlocks has run.
-            var theme = this.UnlockData[id];
-            return theme.CharacterUnlocked;
+            return this.UnlockData[id].CharacterUnlocked;
         }
 
         public Theme GetThemeWithID(int id)
