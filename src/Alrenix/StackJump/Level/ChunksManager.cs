@@ -454,9 +454,9 @@ namespace Alrenix.StackJump.Level
         public void calculateJumpIntervalsPreset(float timeScale = 1f)
         {
             // Create the order of the towers based off the total amount of stacks to spawn (based off the current level).
-            int numOfStackObj = levelData.platforms.Length;
+            int platformCount = levelData.platforms.Length;
             // Only the length of order is used here, as the tower height for completionCheck.
-            order = new int[numOfStackObj];
+            order = new int[platformCount];
 
             List<PlatformValues> presetValuesList = new List<PlatformValues>();
 
@@ -467,7 +467,7 @@ namespace Alrenix.StackJump.Level
             float currentHitTime = 0;
             float nextInterval = 0;
 
-            for (int i = 0; i < numOfStackObj; i++)
+            for (int i = 0; i < platformCount; i++)
             {
                 // Grabs new stack and instantiates it at level from the random order generated.
                 GameObject newStack = null;
@@ -527,7 +527,7 @@ namespace Alrenix.StackJump.Level
                 PlatformValues data = new PlatformValues()
                 {
                     Speed = levelData.platforms[i].speed / timeScale,
-                    Delay = i < numOfStackObj -1 ? levelData.platforms[i + 1].interval : 0,
+                    Delay = i < platformCount -1 ? levelData.platforms[i + 1].interval : 0,
                     Direction = levelData.platforms[i].direction == LevelData.Direction.Left ? -1 : 1,
                     DelayAfterLevelStart = 0,
                     Distance = distance
@@ -572,7 +572,7 @@ namespace Alrenix.StackJump.Level
             intervalValues = new List<float>();
             directionValues = new List<float>();
             globalCurrentHitTime = currentHitTime;
-            globalNextInterval = levelData.platforms[numOfStackObj - 1].interval;
+            globalNextInterval = levelData.platforms[platformCount - 1].interval;
         }
 
       
