@@ -83,9 +83,7 @@ public class SplitTestManager : Singleton <SplitTestManager> {
 			var cohorts = 0;
 			if (rand < usersPercent) {
 				if(testResults.ContainsKey("Control")){
-					var results = new Dictionary<string, int>();
-					results = testResults;
-					results["Control"] = results["Control"] + 1;
+					testResults["Control"] = testResults["Control"] + 1;
 				}else
 					testResults.Add("Control", 1);
 			} else {
@@ -107,11 +105,7 @@ public class SplitTestManager : Singleton <SplitTestManager> {
 								if(!testResults.ContainsKey(options[o])){
 									testResults.Add(options[o], 1);
 								}else{
-									var results = new Dictionary<string, int>();
-									var resultKey = string.Empty;
-									results = testResults;
-									resultKey = options[o];
-									results[resultKey] = results[resultKey] + 1;
+									testResults[options[o]] = testResults[options[o]] + 1;
 								}
 								break;
 							}
