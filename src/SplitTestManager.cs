@@ -57,8 +57,8 @@ public class SplitTestManager : Singleton <SplitTestManager> {
 	internal void OnApplicationStarted(){
 		// Persisted in PlayerPrefs and raised by one on each AwakeSingleton, so a first launch
 		// stores 1.
-		int currentGameCount = PlayerPrefs.GetInt (PrefsLaunchCount, 0) + 1;
-		PlayerPrefs.SetInt (PrefsLaunchCount, currentGameCount);
+		int launchCount = PlayerPrefs.GetInt (PrefsLaunchCount, 0) + 1;
+		PlayerPrefs.SetInt (PrefsLaunchCount, launchCount);
 	}
 
 	private void TestRandom(float usersPercent, float usersPercentPerCohort, float usersPercentForPeople){
