@@ -308,11 +308,11 @@ public class ExActivityListener : AndroidJavaProxy
     public ExActivityListener() : base("com.quaterel.crazybounce.ExActivityListener") { }
 
     //方法名必须跟java中回调那个IActivityListener方法一样，才能调
-    public void sendToUnity(string ss)
+    public void sendToUnity(string message)
     {
-        Debug.Log("==============" + ss);
+        Debug.Log("==============" + message);
         // Depends on Instance having been set in Awake.
-        AdsManagerInfo.Instance.ReceiveJavaMessage(ss);
+        AdsManagerInfo.Instance.ReceiveJavaMessage(message);
     }
 }
 
