@@ -56,9 +56,9 @@ public class AdsManagerInfo : MonoBehaviour
     {
         WWWForm newForm = new WWWForm();
 
-        newForm.AddField("gameid", 1024);
-        newForm.AddField("platid", 1117);
-        newForm.AddField("versionnumber", 1100);
+        newForm.AddField("gameid", Const.GAME_ID);
+        newForm.AddField("platid", Const.PLAT_ID);
+        newForm.AddField("versionnumber", Const.VERSION_CODE);
 
         WWW www = new WWW("https://game.lorvano.example/s/SwitchingState.aspx", newForm);
 
